@@ -885,15 +885,10 @@ namespace ActuarialExcelAddin.Menus
 		{
 			Microsoft.Office.Interop.Excel.Application application = Globals.ThisAddIn.Application;
 			string text = null;
-			int num = 0;
-			int num2 = 0;
 			text = application.ActiveCell.get_Address(Type.Missing, Type.Missing, XlReferenceStyle.xlA1, Type.Missing, Type.Missing);
-			num = text.IndexOf("$");
-			text = text.Substring(text.Length - num);
-			num = text.IndexOf("$");
-			text = text.Substring(0, num - 1);
-			num2 = Convert.ToInt32(text.Substring(1));
-			return text.Substring(0, text.Length - 1) + Convert.ToChar(num2 + Shift).ToString();
+			// "$B$5" gives the column letters "B"; Shift moves the last letter along.
+			text = text.Substring(1, text.IndexOf("$", 1) - 1);
+			return text.Substring(0, text.Length - 1) + Convert.ToChar(text[text.Length - 1] + Shift).ToString();
 		}
 
 		/// <summary>
@@ -1059,10 +1054,10 @@ namespace ActuarialExcelAddin.Menus
 							// Without "_statement_no" the Data row number leads the file name, so
 							// names differ per member. With it, the name is built from the number,
 							// the year and today's date.
-							string filename = text4 + "\\" + num.ToString() + "statement_" + text6 + text5 + "." + DateTime.Now.ToString("yyyyMMdd");
+							string filename = Path.Combine(text4, num.ToString() + "statement_" + text6 + text5 + "." + DateTime.Now.ToString("yyyyMMdd"));
 							if (MenuFunctionsUtilities.RangeNameExists("_statement_no"))
 							{
-								filename = text4 + "\\statement_" + text6 + "_" + text5 + "_" + DateTime.Now.ToString("yyyyMMdd");
+								filename = Path.Combine(text4, "statement_" + text6 + "_" + text5 + "_" + DateTime.Now.ToString("yyyyMMdd"));
 							}
 							// The sheet is exported at standard quality, without opening the PDF
 							// after each export.
@@ -1087,7 +1082,7 @@ namespace ActuarialExcelAddin.Menus
 				foreach (FileInfo fileInfo in array2)
 				{
 					// Import mode is required for copying pages into another document.
-					PdfDocument pdfDocument2 = PdfReader.Open(text4 + "\\" + fileInfo.Name, PdfDocumentOpenMode.Import);
+					PdfDocument pdfDocument2 = PdfReader.Open(Path.Combine(text4, fileInfo.Name), PdfDocumentOpenMode.Import);
 					int pageCount = pdfDocument2.PageCount;
 					for (int j = 0; j < pageCount; j++)
 					{
@@ -1183,7 +1178,7 @@ namespace ActuarialExcelAddin.Menus
         {
 
             Ping myPing = new Ping();
-            String host = "8.8.8.8";
+            String host = ActuarialExcelAddin.Properties.Settings.Default.PingHost;
             byte[] buffer = new byte[32];
             int timeout = 1000;
             PingOptions pingOptions = new PingOptions();

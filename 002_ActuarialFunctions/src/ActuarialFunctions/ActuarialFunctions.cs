@@ -2761,7 +2761,7 @@ namespace ActuarialFunctions
 					if (!isMonoTable)
 					{
 						for (i = 1; i <= 120; i++)
-							QAmelio.SetValue(P1 * (double)QxAmelio1.GetValue(i) + P2 * (double)QxAmelio2.GetValue(i), i);
+							QAmelio.SetValue(P1 * (double)QxAmelio1.GetValue(i, 1) + P2 * (double)QxAmelio2.GetValue(i, 1), i, 1);
 					}
 					else
 					{
@@ -2940,7 +2940,7 @@ namespace ActuarialFunctions
 		{
 			double MarketQuote = 0;
 			string zzRange = Globals.CstStatWSBourse + "Quotes'!Quotes";
-			int Code0 = Optional.Check((int)Convert.ToInt32(Code_Opt), 1);
+			int Code0 = (int)Convert.ToInt32(Optional.Check(Code_Opt, 1.0));
 			double TD1 = 100 * Dt.Year + Dt.Month;
 
 			if (TD1 < 191901 & (TD1 != 190001))
