@@ -51,5 +51,107 @@ namespace Tests
                 Assert.True(result.Cell("A4").IsEmpty());
             }
         }
+    
+        [Fact]
+        public void CreateResultSheet_stops_with_a_message_for_each_missing_part()
+        {
+            string path = Host.Model(folder);
+            Assert.Contains("'ID' Variable cannot be found", Press(path, "CreateResultSheet", "ID|OK"));
+        }
+
+        [Fact]
+        public void PrintStatements_lists_each_member_and_merges_their_PDFs()
+        {
+            string path = Host.Model(folder);
+            Press(path, "CreateInputSheet");
+            Press(path, "PrintStatements", "IDs|txtIDs=1-2|OK", "Print failed|OK");
+            Assert.Single(Directory.GetFiles(folder, "Modelx_*.pdf"));
+            using (var book = new XLWorkbook(path))
+            {
+                IXLWorksheet list = book.Worksheet("PDF_list");
+                Assert.Equal(new[] { "1", "2" }, new[] { "A2", "A3" }.Select(a => list.Cell(a).GetValue<string>()));
+            }
+        }
+
+        [Fact]
+        public void ColorTab_colours_tabs_by_their_name()
+        {
+            string path = Host.Model(folder);
+            Press(path, "ColorTab");
+            using (var book = new XLWorkbook(path))
+            {
+                Assert.Equal(XLColor.FromIndex(6), book.Worksheet("Data").TabColor);
+                Assert.Equal(XLColor.FromIndex(26), book.Worksheet("Output").TabColor);
+                Assert.Equal(XLColor.FromIndex(5), book.Worksheet("Statement").TabColor);
+            }
+        }
+
+        [Fact]
+        public void ColorLine_shades_the_block_below_the_selection_every_other_row()
+        {
+            string path = Host.Model(folder);
+            using (var book = new XLWorkbook(path)) { book.Worksheet("Data").SetTabActive(); book.Worksheet("Data").Position = 1; book.Save(); }
+            Press(path, "ColorLine");
+            using (var book = new XLWorkbook(path))
+            {
+                IXLWorksheet data = book.Worksheet("Data");
+                Assert.Equal(new[] { 36, 35, 36, 35 }, Enumerable.Range(1, 4).Select(r => data.Cell(r, 2).Style.Fill.BackgroundColor.Indexed));
+                Assert.Equal(XLColor.NoColor, data.Cell(5, 2).Style.Fill.BackgroundColor);
+            }
+        }
+
+        [Fact]
+        public void PrintPivotDescr_pastes_the_description_at_the_selection()
+        {
+            string path = Host.Model(folder);
+            using (var book = new XLWorkbook(path))
+            {
+                book.Worksheet("Statement").Cell("D1").Value = "Pivot of salaries";
+                book.DefinedNames.Add("PivotDescr", book.Worksheet("Statement").Range("D1"));
+                book.Save();
+            }
+            Press(path, "PrintPivotDescr");
+            using (var book = new XLWorkbook(path))
+            {
+                Assert.Equal("Pivot of salaries", book.Worksheet("Prm").Cell("A1").GetValue<string>());
+            }
+        }
+
+        [Fact]
+        public void openDoc_opens_the_help_document_that_ships_with_the_add_in()
+        {
+            // Mono's shell execute refuses to hand a document to xdg-open here ("Access denied"); a missing document is "Cannot find".
+            Assert.DoesNotContain("Cannot find", Press(Host.Model(folder), "openDoc"));
+            File.Move(Path.Combine(Host.Bin, "ActuarialExcelAddin-Help.html"), Path.Combine(folder, "help.html"));
+            try { Assert.Contains("Cannot find", Press(Host.Model(folder), "openDoc")); }
+            finally { File.Move(Path.Combine(folder, "help.html"), Path.Combine(Host.Bin, "ActuarialExcelAddin-Help.html")); }
+        }
+
+        [Fact]
+        public void RegistrationProcess_refuses_an_entered_key_and_Cancel_ends_silently()
+        {
+            string path = Host.Model(folder);
+            Assert.Contains("Key is invalid", Press(path, "RegistrationProcess", "Registration|txtKey=ABCD-1234|OK", "Key is invalid|OK"));
+            Assert.DoesNotContain("Key is invalid", Press(path, "RegistrationProcess", "Registration|Cancel"));
+        }
+
+        [Fact]
+        public void Settings_and_UpdateData_copy_newer_data_workbooks_from_the_chosen_folder()
+        {
+            string path = Host.Model(folder);
+            string source = Host.NewFolder();
+            Assert.Contains("does not exist", Press(path, "Settings", "Settings|txtDataFolder=" + source + "/missing|OK", "does not exist|OK", "Settings|Cancel"));
+            Assert.Contains("No data folder is set", Press(path, "UpdateData", "No data folder|OK"));
+            File.Copy(Path.Combine(Host.Bin, "Belvevel Stocks.xlsm"), Path.Combine(source, "Belvevel Stocks.xlsm"));
+            File.SetLastWriteTime(Path.Combine(source, "Belvevel Stocks.xlsm"), System.DateTime.Now.AddMinutes(1));
+            Press(path, "Settings", "Settings|txtDataFolder=" + source + "|OK");
+            Assert.Contains("Belvevel Stocks.xlsm", Press(path, "UpdateData", "Stocks|OK"));
+        }
+
+        [Fact]
+        public void CheckForInternetConnection_answers_whether_the_set_host_replies()
+        {
+            Assert.Equal("True", Host.Run(folder, "--call", "CheckForInternetConnection").Trim());
+        }
     }
 }
