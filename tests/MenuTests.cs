@@ -56,21 +56,22 @@ namespace Tests
         public void CreateResultSheet_stops_with_a_message_for_each_missing_part()
         {
             string path = Host.Model(folder);
+            Assert.Contains("'INPUT' sheet cannot be found", Press(path, "CreateResultSheet", "INPUT|OK"));
+            Press(path, "CreateInputSheet");
+            using (var book = new XLWorkbook(path)) { book.DefinedNames.Delete("ID"); book.Save(); }
             Assert.Contains("'ID' Variable cannot be found", Press(path, "CreateResultSheet", "ID|OK"));
         }
 
         [Fact]
-        public void PrintStatements_lists_each_member_and_merges_their_PDFs()
+        public void PrintStatements_merges_one_PDF_page_per_selected_member()
         {
             string path = Host.Model(folder);
             Press(path, "CreateInputSheet");
+            // Mono cannot hand the merged PDF to a viewer ("Access denied"), which the command reports as a failed print.
             Press(path, "PrintStatements", "IDs|txtIDs=1-2|OK", "Print failed|OK");
-            Assert.Single(Directory.GetFiles(folder, "Modelx_*.pdf"));
-            using (var book = new XLWorkbook(path))
-            {
-                IXLWorksheet list = book.Worksheet("PDF_list");
-                Assert.Equal(new[] { "1", "2" }, new[] { "A2", "A3" }.Select(a => list.Cell(a).GetValue<string>()));
-            }
+            string merged = Assert.Single(Directory.GetFiles(folder, "Modelx_*.pdf"));
+            Assert.Equal(2, PdfSharp.Pdf.IO.PdfReader.Open(merged, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import).PageCount);
+            Assert.Empty(Directory.GetDirectories(folder, "statement_*"));
         }
 
         [Fact]
@@ -90,13 +91,12 @@ namespace Tests
         public void ColorLine_shades_the_block_below_the_selection_every_other_row()
         {
             string path = Host.Model(folder);
-            using (var book = new XLWorkbook(path)) { book.Worksheet("Data").SetTabActive(); book.Worksheet("Data").Position = 1; book.Save(); }
+            using (var book = new XLWorkbook(path)) { book.Worksheet("Prm").TabActive = false; book.Worksheet("Data").TabActive = true; book.Save(); }
             Press(path, "ColorLine");
             using (var book = new XLWorkbook(path))
             {
                 IXLWorksheet data = book.Worksheet("Data");
-                Assert.Equal(new[] { 36, 35, 36, 35 }, Enumerable.Range(1, 4).Select(r => data.Cell(r, 2).Style.Fill.BackgroundColor.Indexed));
-                Assert.Equal(XLColor.NoColor, data.Cell(5, 2).Style.Fill.BackgroundColor);
+                Assert.Equal(new[] { 36, 35, 36, 35, 64 }, Enumerable.Range(1, 5).Select(r => data.Cell(r, 2).Style.Fill.BackgroundColor.Indexed));
             }
         }
 

@@ -155,7 +155,7 @@ namespace Microsoft.Office.Interop.Excel
 
         public Worksheet ActiveSheet
         {
-            get => active != null && Sheets.Contains(active) ? active : Sheets.At(1);
+            get => active != null && Sheets.Contains(active) ? active : Sheets.Opened();
             internal set => active = value;
         }
 
@@ -189,6 +189,9 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         internal Worksheet At(int position) => Wrap(workbook.Book.Worksheet(position));
+
+        /// <summary>The sheet that the workbook was saved on, as Excel opens it.</summary>
+        internal Worksheet Opened() => Wrap(workbook.Book.Worksheets.FirstOrDefault(s => s.TabActive) ?? workbook.Book.Worksheet(1));
 
         internal Worksheet Find(string name) =>
             workbook.Book.TryGetWorksheet(name, out IXLWorksheet sheet) ? Wrap(sheet) : null;

@@ -18,6 +18,9 @@ namespace Microsoft.Office.Interop.Excel
         internal readonly Worksheet Worksheet;
         internal readonly IXLRange XlRange;
 
+        /// <summary>Set on the Range that Rows gives, whose Count is its number of rows.</summary>
+        private bool byRows;
+
         internal Range(Worksheet worksheet, IXLRange range)
         {
             Worksheet = worksheet;
@@ -29,9 +32,9 @@ namespace Microsoft.Office.Interop.Excel
         /// <summary>Late-bound calls reach members whatever their case, as they do through COM.</summary>
         public int row => Row;
         public int Column => Address.FirstAddress.ColumnNumber;
-        public Range Rows => this;
+        public Range Rows => new Range(Worksheet, XlRange) { byRows = true };
         public Range Cells => this;
-        public int Count => XlRange.RowCount() * XlRange.ColumnCount();
+        public int Count => byRows ? XlRange.RowCount() : XlRange.RowCount() * XlRange.ColumnCount();
         public Range EntireColumn => new Range(Worksheet, Worksheet.Sheet.Range(1, Column, XLHelper.MaxRowNumber, Address.LastAddress.ColumnNumber));
         public Worksheet Parent => Worksheet;
 

@@ -197,7 +197,9 @@ namespace ExcelHost
                     string[] pair = setting.Split(new[] { '=' }, 2);
                     form.Controls.Find(pair[0], true).First().Text = pair[1];
                 }
-                Buttons(form).First(b => b.Text == parts[parts.Length - 1]).PerformClick();
+                // Clicked once this tick returns, so that a window the click opens is answered in its turn.
+                Button button = Buttons(form).First(b => b.Text == parts[parts.Length - 1]);
+                form.BeginInvoke((Action)button.PerformClick);
             }
         }
 
