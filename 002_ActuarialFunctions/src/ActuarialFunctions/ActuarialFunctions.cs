@@ -3209,7 +3209,7 @@ namespace ActuarialFunctions
 			Description = "1: YMPE; 2: Maximum retirement pension at age 65; 3: Basic exemption for the purposes of calculating the contribution; 4: Contribution rate for employee / employer; 5: Maximum contribution")] int Code_Opt = 1)
 		{
 
-			return (QPP(An, Code_Opt));
+			return (QPP(An, (double)Code_Opt));
 		}
 
 		[
