@@ -75,6 +75,35 @@ namespace Tests
         }
 
         [Fact]
+        public void PrintStatements_exports_the_members_of_each_statement_type_and_lists_them()
+        {
+            string path = Host.Model(folder);
+            Press(path, "CreateInputSheet");
+            using (var book = new XLWorkbook(path))
+            {
+                book.Worksheet("Statement").Name = "StatementA";
+                IXLWorksheet prm = book.Worksheet("Prm");
+                prm.Cell("B1").FormulaA1 = "=IF(ID>2,\"B\",\"A\")";
+                prm.Cell("C1").Value = 2025;
+                prm.Cell("D1").FormulaA1 = "=ID";
+                book.DefinedNames.Add("_statement_type", prm.Range("B1"));
+                book.DefinedNames.Add("_statement_year", prm.Range("C1"));
+                book.DefinedNames.Add("_statement_no", prm.Range("D1"));
+                book.Save();
+            }
+            Assert.Contains("saved", Press(path, "PrintStatements", "IDs|txtIDs=1-3|OK", "Print failed|OK"));
+            string kept = Assert.Single(Directory.GetDirectories(folder, "statement_*"));
+            Assert.Equal(new[] { "statement_1_2025_", "statement_2_2025_" }, Directory.GetFiles(kept).Select(f => Path.GetFileName(f).Substring(0, 17)).OrderBy(f => f));
+            string merged = Assert.Single(Directory.GetFiles(folder, "Modelx_*.pdf"));
+            Assert.Equal(2, PdfSharp.Pdf.IO.PdfReader.Open(merged, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import).PageCount);
+            using (var book = new XLWorkbook(path))
+            {
+                IXLWorksheet list = book.Worksheet("PDF_list");
+                Assert.Equal(new[] { "1A", "2A", "3B" }, Enumerable.Range(2, 3).Select(r => list.Cell(r, 1).GetString() + list.Cell(r, 2).GetString()));
+            }
+        }
+
+        [Fact]
         public void ColorTab_colours_tabs_by_their_name()
         {
             string path = Host.Model(folder);
@@ -91,12 +120,18 @@ namespace Tests
         public void ColorLine_shades_the_block_below_the_selection_every_other_row()
         {
             string path = Host.Model(folder);
-            using (var book = new XLWorkbook(path)) { book.Worksheet("Prm").TabActive = false; book.Worksheet("Data").TabActive = true; book.Save(); }
+            using (var book = new XLWorkbook(path))
+            {
+                book.Worksheet("Prm").TabActive = false;
+                book.Worksheet("Data").TabActive = true;
+                book.Worksheet("Data").Cell("B3").Select();
+                book.Save();
+            }
             Press(path, "ColorLine");
             using (var book = new XLWorkbook(path))
             {
                 IXLWorksheet data = book.Worksheet("Data");
-                Assert.Equal(new[] { 36, 35, 36, 35, 64 }, Enumerable.Range(1, 5).Select(r => data.Cell(r, 2).Style.Fill.BackgroundColor.Indexed));
+                Assert.Equal(new[] { 64, 64, 36, 35, 64 }, Enumerable.Range(1, 5).Select(r => data.Cell(r, 2).Style.Fill.BackgroundColor.Indexed));
             }
         }
 
@@ -106,14 +141,22 @@ namespace Tests
             string path = Host.Model(folder);
             using (var book = new XLWorkbook(path))
             {
-                book.Worksheet("Statement").Cell("D1").Value = "Pivot of salaries";
-                book.DefinedNames.Add("PivotDescr", book.Worksheet("Statement").Range("D1"));
+                IXLWorksheet statement = book.Worksheet("Statement");
+                statement.Cell("C1").Value = "Pivot of salaries";
+                statement.Cell("D1").Value = 5;
+                statement.Cell("C2").FormulaA1 = "=\"Scenario \"&Prm!A1";
+                statement.Cell("D2").FormulaA1 = "=D1*2";
+                book.DefinedNames.Add("PivotDescr", statement.Range("C1:D2"));
+                book.Worksheet("Output").Cell("C4").Select();
+                book.Worksheet("Prm").TabActive = false;
+                book.Worksheet("Output").TabActive = true;
                 book.Save();
             }
             Press(path, "PrintPivotDescr");
             using (var book = new XLWorkbook(path))
             {
-                Assert.Equal("Pivot of salaries", book.Worksheet("Prm").Cell("A1").GetValue<string>());
+                IXLWorksheet output = book.Worksheet("Output");
+                Assert.Equal(new[] { "Pivot of salaries", "5", "Scenario Base", "10" }, new[] { "C4", "D4", "C5", "D5" }.Select(a => output.Cell(a).GetString()));
             }
         }
 
@@ -140,7 +183,9 @@ namespace Tests
         {
             string path = Host.Model(folder);
             string source = Host.NewFolder();
-            Assert.Contains("does not exist", Press(path, "Settings", "Settings|txtDataFolder=" + source + "/missing|OK", "does not exist|OK", "Settings|Cancel"));
+            string refused = Press(path, "Settings", "Settings|txtDataFolder=" + source + "/missing|OK", "does not exist|OK", "Settings|Cancel");
+            Assert.Contains("does not exist", refused);
+            Assert.DoesNotContain("Unhandled", refused);
             Assert.Contains("No data folder is set", Press(path, "UpdateData", "No data folder|OK"));
             File.Copy(Path.Combine(Host.Bin, "Belvevel Stocks.xlsm"), Path.Combine(source, "Belvevel Stocks.xlsm"));
             File.SetLastWriteTime(Path.Combine(source, "Belvevel Stocks.xlsm"), System.DateTime.Now.AddMinutes(1));

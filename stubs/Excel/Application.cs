@@ -121,6 +121,8 @@ namespace Microsoft.Office.Interop.Excel
         public Workbook Open(string Filename)
         {
             var workbook = new Workbook(application, new XLWorkbook(Filename), Path.GetFullPath(Filename));
+            // Excel calculates on opening, so formulas saved without their values read as computed.
+            workbook.Book.RecalculateAllFormulas();
             items.Add(workbook);
             application.ActiveWorkbook = workbook;
             return workbook;
@@ -218,7 +220,8 @@ namespace Microsoft.Office.Interop.Excel
         {
             Parent = parent;
             Sheet = sheet;
-            Selection = new Range(this, sheet.Cell(1, 1).AsRange());
+            // The selection the sheet was saved with, else its active cell, else A1.
+            Selection = new Range(this, sheet.SelectedRanges.FirstOrDefault() ?? (sheet.ActiveCell ?? sheet.Cell(1, 1)).AsRange());
         }
 
         public Workbook Parent { get; }

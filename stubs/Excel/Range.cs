@@ -156,6 +156,8 @@ namespace Microsoft.Office.Interop.Excel
             {
                 case null: cell.Clear(XLClearOptions.Contents); break;
                 case string text when text.StartsWith("="): cell.FormulaA1 = text; break;
+                // Excel stores a text that reads as a number as that number.
+                case string text when double.TryParse(text, System.Globalization.NumberStyles.Float, null, out double number): cell.Value = number; break;
                 case string text: cell.Value = text; break;
                 case bool flag: cell.Value = flag; break;
                 case DateTime date: cell.Value = date; break;
@@ -232,11 +234,13 @@ namespace Microsoft.Office.Interop.Excel
             }
             else
             {
-                new Range(Worksheet, target).Value = source.Value;
-                if (Paste == XlPasteType.xlPasteValuesAndNumberFormats)
-                    for (int r = 1; r <= source.XlRange.RowCount(); r++)
-                        for (int c = 1; c <= source.XlRange.ColumnCount(); c++)
+                for (int r = 1; r <= source.XlRange.RowCount(); r++)
+                    for (int c = 1; c <= source.XlRange.ColumnCount(); c++)
+                    {
+                        target.Cell(r, c).Value = source.XlRange.Cell(r, c).Value;
+                        if (Paste == XlPasteType.xlPasteValuesAndNumberFormats)
                             target.Cell(r, c).Style.NumberFormat = source.XlRange.Cell(r, c).Style.NumberFormat;
+                    }
             }
             return true;
         }

@@ -17,7 +17,7 @@ namespace ExcelHost
     internal static class Program
     {
         private static readonly Queue<string> answers = new Queue<string>();
-        private static readonly HashSet<Form> seen = new HashSet<Form>();
+        private static readonly List<Form> seen = new List<Form>();
 
         [STAThread]
         private static int Main(string[] args)
@@ -69,23 +69,32 @@ namespace ExcelHost
                     code = 1;
                 }
                 functions.AutoClose();
+                // Disposed here, the latest first, as a window that the finalizer disposes after the loop ends crashes Mono.
+                for (int k = seen.Count - 1; k >= 0; k--) seen[k].Dispose();
                 main.Close();
             }));
             Application.Run(main);
             return code;
         }
 
-        /// <summary>Presses the ribbon button of that id, as Office does, then saves the active workbook.</summary>
+        /// <summary>Presses the ribbon button of that id, as Office does, then saves the active workbook, also when the command fails.</summary>
         private static void Press(IRibbonExtensibility ribbon, string id, Excel.Application application)
         {
             XElement button = XDocument.Parse(ribbon.GetCustomUI("Microsoft.Excel.Workbook")).Descendants()
                 .FirstOrDefault(e => e.Name.LocalName == "button" && (string)e.Attribute("id") == id)
                 ?? throw new ArgumentException("No ribbon button " + id);
-            ribbon.GetType().GetMethod((string)button.Attribute("onAction")).Invoke(ribbon, new object[] { new Control(id) });
-            if (application.ActiveWorkbook != null)
+            try
             {
-                application.ActiveWorkbook.Save();
-                Console.WriteLine("saved " + application.ActiveWorkbook.FullName);
+                ribbon.GetType().GetMethod((string)button.Attribute("onAction")).Invoke(ribbon, new object[] { new Control(id) });
+            }
+            finally
+            {
+                // Excel keeps a command's changes in the open workbook however the command ends.
+                if (application.ActiveWorkbook != null)
+                {
+                    application.ActiveWorkbook.Save();
+                    Console.WriteLine("saved " + application.ActiveWorkbook.FullName);
+                }
             }
         }
 
@@ -189,7 +198,11 @@ namespace ExcelHost
             foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f != main && f.Visible).ToList())
             {
                 string text = form.Text + ": " + Text(form);
-                if (seen.Add(form)) Console.WriteLine("[window] " + text);
+                if (!seen.Contains(form))
+                {
+                    seen.Add(form);
+                    Console.WriteLine("[window] " + text);
+                }
                 if (answers.Count == 0 || !text.Contains(answers.Peek().Split('|')[0])) continue;
                 string[] parts = answers.Dequeue().Split('|');
                 foreach (string setting in parts.Skip(1).Take(parts.Length - 2))
