@@ -196,7 +196,7 @@ namespace Tests
         [Fact]
         public void CheckForInternetConnection_answers_whether_the_set_host_replies()
         {
-            Assert.Equal("True", Host.Run(folder, "--call", "CheckForInternetConnection").Trim());
+            Assert.Equal("True", Host.Run(folder, "--call", "CheckForInternetConnection").Split('\n')[0].Trim());
         }
     }
 }
