@@ -106,15 +106,20 @@ namespace ExcelHost
                 ?? throw new ArgumentException("No worksheet function " + name);
             ParameterInfo[] parameters = method.GetParameters();
             var values = new object[parameters.Length];
-            for (int i = 0; i < parameters.Length; i++)
-                values[i] = Convert(i < args.Length ? args[i] : "", parameters[i].ParameterType);
             try
             {
+                for (int i = 0; i < parameters.Length; i++)
+                    values[i] = Convert(i < args.Length ? args[i] : "", parameters[i].ParameterType);
                 return method.Invoke(null, values);
             }
             catch (TargetInvocationException ex)
             {
                 return ExcelIntegration.HandleUnhandledException(ex.InnerException);
+            }
+            catch (Exception)
+            {
+                // An argument that cannot be passed as its parameter's type: Excel-DNA does not call the function.
+                return "#VALUE!";
             }
         }
 
@@ -125,36 +130,43 @@ namespace ExcelHost
         private static object Convert(string text, Type type)
         {
             int open = text.IndexOf('(');
+            object[][] rows;
             if (open > 0 && text.EndsWith(")") && text.Take(open).All(char.IsLetter))
             {
                 var inner = new List<string> { "" };
                 int depth = 0;
                 foreach (char c in text.Substring(open + 1, text.Length - open - 2))
                 {
-                    depth += c == '(' ? 1 : c == ')' ? -1 : 0;
+                    depth += c == '(' || c == '{' ? 1 : c == ')' || c == '}' ? -1 : 0;
                     if (c == ',' && depth == 0) inner.Add("");
                     else inner[inner.Count - 1] += c;
                 }
                 object result = Evaluate(text.Substring(0, open), inner.ToArray());
-                return result is Array || result.GetType() == type ? result : System.Convert.ChangeType(result, type);
+                if (!type.IsArray) return result is Array || result.GetType() == type ? result : System.Convert.ChangeType(result, type);
+                // Excel hands an array parameter the values of an array, and a single value as an array of one.
+                Array values = result as Array ?? new[] { result };
+                int columns = values.Rank == 2 ? values.GetLength(1) : values.Length;
+                rows = Enumerable.Range(0, values.Length / columns).Select(r => values.Cast<object>().Skip(r * columns).Take(columns).ToArray()).ToArray();
             }
-            if (type.IsArray)
+            else if (type.IsArray) rows = text.Trim('{', '}').Split(';').Select(r => r.Split(',').Select(Cell).ToArray()).ToArray();
+            else return To(Cell(text), type);
+            Type element = type.GetElementType();
+            if (type.GetArrayRank() == 2)
             {
-                string[][] rows = text.Trim('{', '}').Split(';').Select(r => r.Split(',')).ToArray();
-                Type element = type.GetElementType();
-                if (type.GetArrayRank() == 2)
-                {
-                    Array block = Array.CreateInstance(element, rows.Length, rows[0].Length);
-                    for (int r = 0; r < rows.Length; r++)
-                        for (int c = 0; c < rows[r].Length; c++) block.SetValue(Convert(rows[r][c], element), r, c);
-                    return block;
-                }
-                string[] items = rows.SelectMany(r => r).ToArray();
-                Array list = Array.CreateInstance(element, items.Length);
-                for (int k = 0; k < items.Length; k++) list.SetValue(Convert(items[k], element), k);
-                return list;
+                Array block = Array.CreateInstance(element, rows.Length, rows[0].Length);
+                for (int r = 0; r < rows.Length; r++)
+                    for (int c = 0; c < rows[r].Length; c++) block.SetValue(To(rows[r][c], element), r, c);
+                return block;
             }
-            object value = Cell(text);
+            object[] items = rows.SelectMany(r => r).ToArray();
+            Array list = Array.CreateInstance(element, items.Length);
+            for (int k = 0; k < items.Length; k++) list.SetValue(To(items[k], element), k);
+            return list;
+        }
+
+        /// <summary>A value turned into a parameter's type, as Excel-DNA does.</summary>
+        private static object To(object value, Type type)
+        {
             if (type == typeof(object)) return value is DateTime date ? date.ToOADate() : value;
             if (value is ExcelMissing) return type == typeof(string) ? "" : Activator.CreateInstance(type);
             if (type == typeof(DateTime)) return value is DateTime d ? d : DateTime.FromOADate(System.Convert.ToDouble(value));

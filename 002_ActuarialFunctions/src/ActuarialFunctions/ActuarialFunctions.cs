@@ -247,7 +247,7 @@ namespace ActuarialFunctions
 					i++;
 				}
 
-				if ((OutOf > 0) && (OutOf > k) && (OutOf < Salaires.Length) && (BestEarnings))
+				if ((OutOf > 0) && (OutOf >= k) && (OutOf < Salaires.Length) && (BestEarnings))
 				{
 					Array.Resize(ref Salaires, OutOf);
 					Array.Resize(ref Part, OutOf);
@@ -405,6 +405,7 @@ namespace ActuarialFunctions
 			string zzReg = null;
 
 			Code0 = (Code_Opt == 0) ? 1 : Code_Opt;
+			Mois = (Mois == 0) ? 13 : Mois;
 
 			if (An < 1983 | An < 1991 & !String.IsNullOrEmpty(Region))
 			{
@@ -438,6 +439,7 @@ namespace ActuarialFunctions
 				}
 
 				zzRangeAWESta = "'[Belvevel Stat.xlsm]AWE" + zzReg + "Stat'!AWE" + zzReg + "Stat";
+				if (Code0 > 2) Mois = Math.Min(Mois, 12);
 
 				switch (Code0)
 				{
@@ -622,6 +624,7 @@ namespace ActuarialFunctions
 			double TotalEarnings = 0.0;
 			for (int i = 0; i <= EarningsHistory.Length - 1; i++)
 			{
+				ServiceHistory[i] = Math.Min(1.0, Math.Max(0.0, ServiceHistory[i]));
 				if (EarningsHistory[i] == 0.0 | ServiceHistory[i] == 0.0)
 				{
 					ServiceHistory[i] = 0.0;
@@ -630,7 +633,6 @@ namespace ActuarialFunctions
 				else
 				{
 					EarningsHistory[i] = Math.Abs(EarningsHistory[i]);
-					ServiceHistory[i] = Math.Min(1.0, Math.Max(0.0, ServiceHistory[i]));
 					TotalServices += ServiceHistory[i];
 					TotalEarnings += EarningsHistory[i];
 					EarningsHistory[i] /= ServiceHistory[i];
@@ -737,6 +739,7 @@ namespace ActuarialFunctions
 			double TotalEarnings = 0;
 			for (i = 0; i <= EarningsHistory.Length - 1; i++)
 			{
+				ServiceHistory[i] = Math.Min(1.0, Math.Max(0.0, ServiceHistory[i]));
 				if (EarningsHistory[i] == 0.0 | ServiceHistory[i] == 0.0)
 				{
 					ServiceHistory[i] = 0.0;
@@ -745,7 +748,6 @@ namespace ActuarialFunctions
 				else
 				{
 					EarningsHistory[i] = Math.Abs(EarningsHistory[i]);
-					ServiceHistory[i] = Math.Min(1.0, Math.Max(0.0, ServiceHistory[i]));
 					TotalServices += ServiceHistory[i];
 					TotalEarnings += EarningsHistory[i];
 					EarningsHistory[i] /= ServiceHistory[i];
@@ -873,7 +875,7 @@ namespace ActuarialFunctions
 			{
 				Indexation = Optional.Check<double>(Indexation_Opt);
 			}
-			double FirstDurIndex = Optional.Check(FirstDurIndex_Opt, 0.0);
+			double FirstDurIndex = Optional.Check(FirstDurIndex_Opt, 1.0);
 			bool CertainReduced = Optional.Check(CertainReduced_Opt, false);
 			double Age = Optional.Check(Age_Opt, 0.0);
 			double Reversion = Optional.Check(Reversion_Opt, 0.0);
@@ -1128,7 +1130,7 @@ namespace ActuarialFunctions
 											}
 										case 6:
 											{
-												CIA = "UP94CIA";
+												CIA = "UP94ICA";
 												break;
 											}
 									}
@@ -1333,7 +1335,7 @@ namespace ActuarialFunctions
 				{
 					CleanString += "I";
 				}
-				else if (x >= (char)210 && x <= (char)210)
+				else if (x >= (char)210 && x <= (char)214)
 				{
 					CleanString += "O";
 				}
@@ -1424,6 +1426,7 @@ namespace ActuarialFunctions
 				}
 
 				zzRangeCPISta = "'[Belvevel Stat.xlsm]CPI" + zzReg + "Stat'!CPI" + zzReg + "Stat";
+				if (Code0 > 2) mois = Math.Min(mois, 12);
 
 				switch (Code0)
 				{
@@ -1591,14 +1594,15 @@ namespace ActuarialFunctions
 		{
 			try
 			{
-				MessageBox.Show(string.Format("{0} {1}", "Date_in: ", Date_in));
-				int Date_out = Convert.ToInt32(Date_in);
-				MessageBox.Show(string.Format("{0} {1}", "Date_out: ", Date_out));
-				return (Date_out);
+				if (!(Date_in is string))
+					return (Convert.ToInt32(Date_in));
+				Format = string.IsNullOrEmpty(Format) ? "YMD" : Format.ToUpper();
+				string[] Parts = System.Text.RegularExpressions.Regex.Split((string)Date_in, "[^0-9]+").Where(x => x != "").ToArray();
+				DateTime Date_out = new DateTime(Convert.ToInt32(Parts[Format.IndexOf('Y')]), Convert.ToInt32(Parts[Format.IndexOf('M')]), Convert.ToInt32(Parts[Format.IndexOf('D')]));
+				return ((int)Date_out.ToOADate());
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
-				MessageBox.Show(string.Format("{0} {1}", "Rejected: ", ex));
 				return (0);
 			}
 		}
@@ -2063,7 +2067,7 @@ namespace ActuarialFunctions
 
 			if (Dec < 0)
 			{
-				Num = Convert.ToInt32(Math.Floor(Num));
+				Num = Math.Floor(Num);
 				Num = Math.Round(Num / Math.Pow(10, -Dec)) * Math.Pow(10, -Dec);
 				Dec = 0;
 			}
@@ -2246,8 +2250,8 @@ namespace ActuarialFunctions
 		)
 		{
 
-			int Spread = Optional.Check(Spread_Opt, 5);
-			int NbSpread = Optional.Check(NbSpread_Opt, 10);
+			int Spread = (int)Convert.ToInt32(Optional.Check(Spread_Opt, 5.0));
+			int NbSpread = (int)Convert.ToInt32(Optional.Check(NbSpread_Opt, 10.0));
 
 			int Cb = 0;
 			int hbr = 0;
@@ -2767,7 +2771,7 @@ namespace ActuarialFunctions
 					{
 						for (i = 1; i <= 120; i++)
 						{
-							for (j = 1; j <= tabEnd - tabStart; j++)
+							for (j = 1; j <= tabEnd - tabStart + 1; j++)
 								QAmelio.SetValue(P1 * (double)QxAmelio1.GetValue(i, j) + P2 * (double)QxAmelio2.GetValue(i, j), i, j);
 						}
 					}
@@ -3209,7 +3213,7 @@ namespace ActuarialFunctions
 			Description = "1: YMPE; 2: Maximum retirement pension at age 65; 3: Basic exemption for the purposes of calculating the contribution; 4: Contribution rate for employee / employer; 5: Maximum contribution")] int Code_Opt = 1)
 		{
 
-			return (QPP(An, (double)Code_Opt));
+			return (QPP(An, (double)((Code_Opt == 0) ? 1 : Code_Opt)));
 		}
 
 		[
@@ -3289,7 +3293,7 @@ namespace ActuarialFunctions
 
 			DtEmploi = new DateTime(DtEmploi.Year, 1, 1);
 			DateTime dt1995 = new DateTime(1995, 12, 31);
-			DateTime dtCess = new DateTime(DtCess.Year, 1, 1);
+			DateTime dtCess = new DateTime(DtCess.Year + 1, 1, 1);
 
 			if (dt1995 < dtCess)
 			{
@@ -3301,15 +3305,15 @@ namespace ActuarialFunctions
 			}
 
 			MaxVal = 2000 * Math.Round(zDur(DtEmploi, DtCess), 0);
+			DateTime dtStart = (DtCess < new DateTime(1989, 1, 1)) ? DtCess : new DateTime(1989, 1, 1);
 
 			if (DtAdh == System.DateTime.MinValue)
 			{
-				MaxVal += 1500 * Math.Round(zDur(DtEmploi, new DateTime(1990, 1, 1)), 0);
+				MaxVal += 1500 * Math.Round(zDur(DtEmploi, dtStart), 0);
 			}
 			else
 			{
 				DtAdh = new DateTime(DtAdh.Year, 1, 1);
-				DateTime dtStart = new DateTime(1990, 1, 1);
 
 				if (dtStart > DtAdh)
 				{

@@ -217,7 +217,7 @@ namespace ActuarialFunctions
 
 
 
-                if (age_prec <= garantie)
+                if (age_prec < garantie)
                 {
                     if (certain_reduced)
                     {
