@@ -31,11 +31,14 @@ namespace Tests
         }
 
         [Fact]
-        public void CreateInputSheet_without_Data_shows_its_message()
+        public void CreateInputSheet_shows_its_message_without_Data_or_when_it_fails()
         {
             string path = Host.Model(folder, withData: false);
             string output = Press(path, "CreateInputSheet", "Data|OK");
             Assert.Contains("[window] Data Sheet Missing", output);
+            path = Host.Model(folder);
+            using (var book = new XLWorkbook(path)) { book.Worksheet("Data").Cell("D1").Value = "2024 Salary"; book.Save(); }
+            Assert.Contains("[window] Create Input Sheet: Processing stopped", Press(path, "CreateInputSheet", "Processing stopped|OK"));
         }
 
         [Fact]
@@ -50,16 +53,24 @@ namespace Tests
                 Assert.Equal(new[] { 1.0, 100000, 3, 140000 }, new[] { "A2", "B2", "A3", "B3" }.Select(a => result.Cell(a).GetValue<double>()));
                 Assert.True(result.Cell("A4").IsEmpty());
             }
+            // A sheet name past Excel's 31 characters is cut.
+            using (var book = new XLWorkbook(path)) { book.Worksheet("Prm").Cell("A1").Value = "Early retirement at age 60"; book.Save(); }
+            Press(path, "CreateResultSheet", "IDs|txtIDs=1,3|OK");
+            using (var book = new XLWorkbook(path))
+                Assert.Equal(140000.0, book.Worksheet("Res.Earlyretirementatage60 (1,3").Cell("B3").GetValue<double>());
         }
     
         [Fact]
-        public void CreateResultSheet_stops_with_a_message_for_each_missing_part()
+        public void CreateResultSheet_stops_with_a_message_for_each_missing_part_and_a_failed_run()
         {
             string path = Host.Model(folder);
             Assert.Contains("'INPUT' sheet cannot be found", Press(path, "CreateResultSheet", "INPUT|OK"));
             Press(path, "CreateInputSheet");
             using (var book = new XLWorkbook(path)) { book.DefinedNames.Delete("ID"); book.Save(); }
             Assert.Contains("'ID' Variable cannot be found", Press(path, "CreateResultSheet", "ID|OK"));
+            Press(path, "CreateInputSheet");
+            using (var book = new XLWorkbook(path)) { book.Worksheet("Data").Cell("A3").Value = "B2"; book.Save(); }
+            Assert.Contains("[window] Create Results Sheet: Processing stopped", Press(path, "CreateResultSheet", "IDs|txtIDs=1-3|OK", "Processing stopped|OK"));
         }
 
         [Fact]
@@ -69,7 +80,7 @@ namespace Tests
             Press(path, "CreateInputSheet");
             // Mono cannot hand the merged PDF to a viewer ("Access denied"), which the command reports as a failed print.
             Press(path, "PrintStatements", "IDs|txtIDs=1-2|OK", "Print failed|OK");
-            string merged = Assert.Single(Directory.GetFiles(folder, "Modelx_*.pdf"));
+            string merged = Assert.Single(Directory.GetFiles(folder, "Model_*.pdf"));
             Assert.Equal(2, PdfSharp.Pdf.IO.PdfReader.Open(merged, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import).PageCount);
             Assert.Empty(Directory.GetDirectories(folder, "statement_*"));
         }
@@ -94,7 +105,7 @@ namespace Tests
             Assert.Contains("saved", Press(path, "PrintStatements", "IDs|txtIDs=1-3|OK", "Print failed|OK"));
             string kept = Assert.Single(Directory.GetDirectories(folder, "statement_*"));
             Assert.Equal(new[] { "statement_1_2025_", "statement_2_2025_" }, Directory.GetFiles(kept).Select(f => Path.GetFileName(f).Substring(0, 17)).OrderBy(f => f));
-            string merged = Assert.Single(Directory.GetFiles(folder, "Modelx_*.pdf"));
+            string merged = Assert.Single(Directory.GetFiles(folder, "Model_*.pdf"));
             Assert.Equal(2, PdfSharp.Pdf.IO.PdfReader.Open(merged, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import).PageCount);
             using (var book = new XLWorkbook(path))
             {

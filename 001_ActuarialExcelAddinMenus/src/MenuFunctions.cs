@@ -248,7 +248,7 @@ namespace ActuarialExcelAddin.Menus
 		/// Runs the model for each selected ID and collects Output row 2 for each one into a new
 		/// "Res." sheet, one row per member, under a copy of Output's header row. When
 		/// Preselected_IDs is empty the IDs are picked interactively and a sound plays at the end.
-		/// Errors are logged and not rethrown, and the finally block always restores Excel's state.
+		/// Errors are logged and shown, not rethrown, and the finally block always restores Excel's state.
 		/// </summary>
 		public void CreateResultSheet(string Preselected_IDs = "")
 		{
@@ -348,11 +348,12 @@ namespace ActuarialExcelAddin.Menus
 				progress.SetMaximum(num4);
 				progress.Reset();
 				// Wraps Excel's main window handle. In this method the wrapper is not passed to
-				// the progress form.
+				// the progress form, and it is released once the form shows.
 				NativeWindow nativeWindow = new NativeWindow();
 				nativeWindow.AssignHandle((IntPtr)application.Hwnd);
 				application.ScreenUpdating = false;
 				progress.Show();
+				nativeWindow.ReleaseHandle();
 				if (!flag)
 				{
 					// For example, scenario "Base" with IDs "1-5" gives the sheet name "Res.Base
@@ -363,6 +364,8 @@ namespace ActuarialExcelAddin.Menus
 				{
 					text2 = "Res." + text + "(All)";
 				}
+				// Excel refuses sheet names of more than 31 characters, so a longer name is cut.
+				text2 = text2.Substring(0, Math.Min(31, text2.Length));
 				// A sheet with the same name is replaced. Alerts are off only around the Delete,
 				// so Excel does not ask for confirmation.
 				if (MenuFunctionsUtilities.FindWorksheet(text2) != null)
@@ -449,15 +452,14 @@ namespace ActuarialExcelAddin.Menus
 						{
 							MessageBox.Show("Same ID twice");
 						}
-						// Spans from A2 to A2 offset by that column number. For example, if
-						// headers fill A:E, the first empty cell is F (column 6), so the range is
-						// A2:G2.
-						Range range3 = worksheet.Range[worksheet4.Range["A2"].get_Address(Type.Missing, Type.Missing, XlReferenceStyle.xlA1, Type.Missing, Type.Missing) + ":" + worksheet4.Range["A2"].Offset[0, range2.Column].get_Address(Type.Missing, Type.Missing, XlReferenceStyle.xlA1, Type.Missing, Type.Missing)];
+						// Spans from A2 to the last header's column. For example, if headers fill
+						// A:E, the first empty cell is F (column 6), so the range is A2:E2.
+						Range range3 = worksheet.Range[worksheet4.Range["A2"].get_Address(Type.Missing, Type.Missing, XlReferenceStyle.xlA1, Type.Missing, Type.Missing) + ":" + worksheet4.Range["A2"].Offset[0, range2.Column - 2].get_Address(Type.Missing, Type.Missing, XlReferenceStyle.xlA1, Type.Missing, Type.Missing)];
 						range3.Copy(Type.Missing);
 						string address = "A" + num2.ToString();
 						// Assigns values directly. The result sheet gets numbers, not formulas
 						// that would change on the next ID.
-						worksheet5.Range[worksheet5.Range[address], worksheet5.Range[address].Offset[0, range2.Column]].Value = range3.Value;
+						worksheet5.Range[worksheet5.Range[address], worksheet5.Range[address].Offset[0, range2.Column - 2]].Value = range3.Value;
 						num2++;
 						// Remembers this Data ID for the repeat check on the next matching row.
 						leftSide = Convert.ToString(application.Range["Data!A" + Convert.ToString(i)].Value);
@@ -486,7 +488,7 @@ namespace ActuarialExcelAddin.Menus
 				string text5 = "";
 				if (MenuFunctionsUtilities.RangeNameExists("Scenario"))
 				{
-					text5 = application.Range["Scenario"].Value;
+					text5 = Convert.ToString(application.Range["Scenario"].Value);
 				}
 				dynamic value2 = application.ActiveSheet.PageSetup;
 				value2.RightFooter = "&\"Arial,Bold\"&28" + text5;
@@ -515,9 +517,9 @@ namespace ActuarialExcelAddin.Menus
 			}
 			catch (Exception ex)
 			{
-				// Only the message is logged. The user sees no error, and the finally block
-				// restores Excel.
+				// The message is logged and shown, and the finally block restores Excel.
 				logger.WriteLog("Error in create menu:" + ex.Message);
+				MessageBox.Show("Processing stopped: " + ex.Message, "Create Results Sheet");
 			}
 			finally
 			{
@@ -688,9 +690,8 @@ namespace ActuarialExcelAddin.Menus
 					progress.Increment();
 					System.Windows.Forms.Application.DoEvents();
 					Range range5 = application.Range[MenuFunctionsUtilities.RowToCol(i) + "1"];
-					// Covers rows 1 to count + 1 of column i, where count is the number of header
-					// columns.
-					Range range6 = range5.Offset[count, Type.Missing];
+					// Covers column i from row 1 down to the last row of the Data block.
+					Range range6 = range5.Offset[range3.Rows.Count - 1, Type.Missing];
 					Range destination = application.Range[range5, range6];
 					string text3 = MenuFunctionsUtilities.CleanString(application.Range[MenuFunctionsUtilities.RowToCol(i) + "1"].Value).ToUpper();
 					// Tests run in order on the cleaned, upper-cased header. AGE or the prefixes
@@ -839,6 +840,7 @@ namespace ActuarialExcelAddin.Menus
 			catch (Exception ex)
 			{
 				logger.WriteLog("Error in create input: " + ex.Message);
+				MessageBox.Show("Processing stopped: " + ex.Message, "Create Input Sheet");
 			}
 			finally
 			{
@@ -943,11 +945,11 @@ namespace ActuarialExcelAddin.Menus
 				// For example, with "_statement_folder" set to "A" the folder is "statement_A_"
 				// followed by the date and time. An existing folder with the same name is deleted
 				// with its contents.
-				string text4 = text3 + DateTime.Now.ToString("yyyyMMdd_hhmm");
+				string text4 = text3 + DateTime.Now.ToString("yyyyMMdd_HHmm");
 				if (MenuFunctionsUtilities.RangeNameExists("_statement_folder"))
 				{
 					string str = Convert.ToString(application.Range["_statement_folder"].Value);
-					text4 = "statement_" + str + "_" + DateTime.Now.ToString("yyyyMMdd_hhmm");
+					text4 = "statement_" + str + "_" + DateTime.Now.ToString("yyyyMMdd_HHmm");
 				}
 				if (Directory.Exists(text4))
 				{
@@ -975,6 +977,7 @@ namespace ActuarialExcelAddin.Menus
 				NativeWindow nativeWindow = new NativeWindow();
 				nativeWindow.AssignHandle((IntPtr)application.Hwnd);
 				progress.Show();
+				nativeWindow.ReleaseHandle();
 				DateTime now = DateTime.Now;
 				// The statement year defaults to the previous calendar year unless
 				// "_statement_year" holds a value.
@@ -1062,7 +1065,7 @@ namespace ActuarialExcelAddin.Menus
 							// The sheet is exported at standard quality, without opening the PDF
 							// after each export.
 							worksheet2.ExportAsFixedFormat(XlFixedFormatType.xlTypePDF, filename, XlFixedFormatQuality.xlQualityStandard, true, false, Type.Missing, Type.Missing, false, Type.Missing);
-							progress.SetText(num.ToString() + " statements completed out of " + (num2 - 1L).ToString() + " (" + ((double)num / (double)(num2 - 1L) * 100.0).ToString("N0") + "%)");
+							progress.SetText(num3.ToString() + " statements completed out of " + (num2 - 1L).ToString() + " (" + ((double)num3 / (double)(num2 - 1L) * 100.0).ToString("N0") + "%)");
 							progress.Increment();
 						}
 					}
@@ -1096,9 +1099,9 @@ namespace ActuarialExcelAddin.Menus
 					}
 				}
 				string text8 = application.ActiveWorkbook.Name;
-				// For example, "Model.xls" gives "Model", and the merged file becomes "Model_"
+				// For example, "Model.xlsx" gives "Model", and the merged file becomes "Model_"
 				// followed by the date, the 24-hour time and ".pdf".
-				text8 = text8.Replace(".xls", "");
+				text8 = Path.GetFileNameWithoutExtension(text8);
 				text8 = text8 + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".pdf";
 				// Without "_statement_no" the per-member folder is removed, so only the merged
 				// file is kept. With it, the separate PDFs are kept as well.
@@ -1177,7 +1180,7 @@ namespace ActuarialExcelAddin.Menus
         public static bool CheckForInternetConnection()
         {
 
-            Ping myPing = new Ping();
+            using Ping myPing = new Ping();
             String host = ActuarialExcelAddin.Properties.Settings.Default.PingHost;
             byte[] buffer = new byte[32];
             int timeout = 1000;

@@ -15,7 +15,7 @@ namespace ExcelDna.Integration
 
     public static class ExcelIntegration
     {
-        private static UnhandledExceptionHandler handler = ex => "#VALUE!";
+        private static UnhandledExceptionHandler handler = ex => ExcelError.ExcelErrorValue;
 
         /// <summary>Sets what a worksheet function that throws gives to its cell.</summary>
         public static void RegisterUnhandledExceptionHandler(UnhandledExceptionHandler exceptionHandler) => handler = exceptionHandler;
@@ -28,6 +28,12 @@ namespace ExcelDna.Integration
     {
         /// <summary>The Excel Application that loaded the add-in; the host program sets it.</summary>
         public static object Application { get; set; }
+    }
+
+    /// <summary>An error value of a cell, such as #VALUE!.</summary>
+    public enum ExcelError
+    {
+        ExcelErrorValue = 15,
     }
 
     /// <summary>The value of an omitted argument.</summary>

@@ -119,7 +119,7 @@ namespace ExcelHost
             catch (Exception)
             {
                 // An argument that cannot be passed as its parameter's type: Excel-DNA does not call the function.
-                return "#VALUE!";
+                return ExcelError.ExcelErrorValue;
             }
         }
 
@@ -142,7 +142,7 @@ namespace ExcelHost
                     else inner[inner.Count - 1] += c;
                 }
                 object result = Evaluate(text.Substring(0, open), inner.ToArray());
-                if (!type.IsArray) return result is Array || result.GetType() == type ? result : System.Convert.ChangeType(result, type);
+                if (!type.IsArray) return result is Array ? result : To(result, type);
                 // Excel hands an array parameter the values of an array, and a single value as an array of one.
                 Array values = result as Array ?? new[] { result };
                 int columns = values.Rank == 2 ? values.GetLength(1) : values.Length;
@@ -168,6 +168,7 @@ namespace ExcelHost
         private static object To(object value, Type type)
         {
             if (type == typeof(object)) return value is DateTime date ? date.ToOADate() : value;
+            if (value is ExcelError) throw new InvalidCastException("An error value is passed to an object parameter only.");
             if (value is ExcelMissing) return type == typeof(string) ? "" : Activator.CreateInstance(type);
             if (type == typeof(DateTime)) return value is DateTime d ? d : DateTime.FromOADate(System.Convert.ToDouble(value));
             if (value is DateTime day) value = day.ToOADate();
@@ -192,6 +193,7 @@ namespace ExcelHost
             {
                 case DateTime date: return date.ToString("yyyy-MM-dd");
                 case bool flag: return flag ? "TRUE" : "FALSE";
+                case ExcelError _: return "#VALUE!";
                 case double number: return number.ToString("R", CultureInfo.InvariantCulture);
                 case Array array when array.Rank == 2:
                     return "{" + string.Join(";", Enumerable.Range(0, array.GetLength(0)).Select(r =>

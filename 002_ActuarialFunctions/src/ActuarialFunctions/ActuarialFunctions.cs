@@ -18,7 +18,7 @@ namespace ActuarialFunctions
 
 		public void AutoOpen()
 		{
-			ExcelIntegration.RegisterUnhandledExceptionHandler(ex => { return "#VALUE!"; });
+			ExcelIntegration.RegisterUnhandledExceptionHandler(ex => { return ExcelError.ExcelErrorValue; });
 			IntelliSenseServer.Install();
 			LXParamsDic = new Dictionary<string, double[]>();
 			xlapp = (Excel.Application)ExcelDnaUtil.Application;

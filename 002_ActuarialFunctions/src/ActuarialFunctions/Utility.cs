@@ -51,7 +51,7 @@ namespace ActuarialFunctions
                 }
                 else
                 {
-                    GetFirstTargetReturn = Taux[0];
+                    GetFirstTargetReturn = 0;
                 }
             }
             return GetFirstTargetReturn;
@@ -131,7 +131,7 @@ namespace ActuarialFunctions
             }
             else
             {
-                FindTauxRetour = Taux[0];
+                FindTauxRetour = 0;
             }
             return FindTauxRetour;
         }
