@@ -44,7 +44,7 @@ namespace ActuarialExcelAddin.Menus
         /// ES_CONTINUOUS alone.
         /// </summary>
         [DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
-		private static extern MenuFunctions.EXECUTION_STATE SetThreadExecutionState(MenuFunctions.EXECUTION_STATE esFlags);
+		private static extern EXECUTION_STATE SetThreadExecutionState(EXECUTION_STATE esFlags);
 
 		/// <summary>
 		/// Applies one print layout to toSheet: a repeated header row, a three-line left footer,
@@ -180,30 +180,30 @@ namespace ActuarialExcelAddin.Menus
 		/// </summary>
 		public void ColorLine()
 		{
-			double num = 0.0;
-			double num2 = 0.0;
-			double num3 = 0.0;
+			double firstRow = 0.0;
+			double row = 0.0;
+			double rowCount = 0.0;
 			Microsoft.Office.Interop.Excel.Application application = Globals.ThisAddIn.Application;
 			// Takes the row number of the current selection. It is kept as a double because the
 			// later row arithmetic uses doubles.
-			num = application.Selection.row;
-			application.Range[num.ToString() + ":" + num.ToString(), Type.Missing].Select();
+			firstRow = application.Selection.row;
+			application.Range[firstRow.ToString() + ":" + firstRow.ToString(), Type.Missing].Select();
 			// End(xlDown) extends the selection to the last filled row before a gap. If the rows
 			// below are empty, it runs to the bottom of the sheet.
 			application.Range[application.Selection, ((Range)application.Selection).End[XlDirection.xlDown]].Select();
-			num3 = ((Range)application.Selection).Rows.Count;
+			rowCount = ((Range)application.Selection).Rows.Count;
 			// Skips the shading when the block reaches row 65536 or beyond. For example, starting
 			// at row 10, a 5-row block passes because 5 < 65536 - 9.
-			if (num3 < 65536.0 - (num - 1.0))
+			if (rowCount < 65536.0 - (firstRow - 1.0))
 			{
 				((Range)application.Selection).Interior.ColorIndex = 35;
-				num2 = num;
+				row = firstRow;
 				// Steps by two. For a block from row 5 with 4 rows, rows 5 and 7 get index 36,
 				// while rows 6 and 8 keep index 35.
-				while (num2 <= num + num3 - 1.0)
+				while (row <= firstRow + rowCount - 1.0)
 				{
-					application.Rows[Convert.ToString(num2) + ":" + Convert.ToString(num2), Type.Missing].Interior.ColorIndex = 36;
-					num2 += 2.0;
+					application.Rows[Convert.ToString(row) + ":" + Convert.ToString(row), Type.Missing].Interior.ColorIndex = 36;
+					row += 2.0;
 				}
 			}
 		}
@@ -252,10 +252,10 @@ namespace ActuarialExcelAddin.Menus
 		/// </summary>
 		public void CreateResultSheet(string Preselected_IDs = "")
 		{
-			long num = 0L;
-			long num2 = 0L;
-			string text = null;
-			string text2 = null;
+			long dataRowCount = 0L;
+			long resultRow = 0L;
+			string scenario = null;
+			string sheetName = null;
 			Progress progress = null;
 			Microsoft.Office.Interop.Excel.Application application = Globals.ThisAddIn.Application;
 			Workbook activeWorkbook = application.ActiveWorkbook;
@@ -264,13 +264,13 @@ namespace ActuarialExcelAddin.Menus
 			{
 				// Keeps the display and system awake during a long run. The finally block clears
 				// this again with ES_CONTINUOUS alone.
-				MenuFunctions.SetThreadExecutionState(MenuFunctions.EXECUTION_STATE.ES_CONTINUOUS | MenuFunctions.EXECUTION_STATE.ES_AWAYMODE_REQUIRED | MenuFunctions.EXECUTION_STATE.ES_DISPLAY_REQUIRED);
+				SetThreadExecutionState(EXECUTION_STATE.ES_CONTINUOUS | EXECUTION_STATE.ES_AWAYMODE_REQUIRED | EXECUTION_STATE.ES_DISPLAY_REQUIRED);
 				application.ScreenUpdating = false;
 				application.StatusBar = "Processing...";
 				// The Output, Input and Data sheets and the "ID" name must all exist. Each missing
 				// one shows a message and returns, and the finally block still runs.
-				Worksheet worksheet = MenuFunctionsUtilities.FindWorksheet("Output");
-				if (worksheet == null)
+				Worksheet outputSheet = MenuFunctionsUtilities.FindWorksheet("Output");
+				if (outputSheet == null)
 				{
 					MessageBox.Show("'OUTPUT' sheet cannot be found. Processing will stop.", "Create Result Sheet");
 					application.ScreenUpdating = true;
@@ -311,25 +311,25 @@ namespace ActuarialExcelAddin.Menus
 				{
 					// The scenario text goes into the result sheet name, so it passes through
 					// CleanString first.
-					text = MenuFunctionsUtilities.CleanString(Convert.ToString(application.Range["Scenario"].Value));
+					scenario = MenuFunctionsUtilities.CleanString(Convert.ToString(application.Range["Scenario"].Value));
 				}
 				else
 				{
-					text = "";
+					scenario = "";
 				}
-				string text4 = null;
-				bool flag = false;
+				string ids = null;
+				bool allIds = false;
 				// An empty Preselected_IDs means the user chooses the IDs. If SelectIDS leaves its
 				// type as All, the sheet name says "(All)", and an empty selection ends the run.
 				if (Preselected_IDs.Equals(""))
 				{
-					MenuFunctionsUtilities.ID_Type value = MenuFunctionsUtilities.ID_Type.All;
-					text4 = MenuFunctionsUtilities.SelectIDS(ref value);
-					if (value == MenuFunctionsUtilities.ID_Type.All)
+					MenuFunctionsUtilities.ID_Type idType = MenuFunctionsUtilities.ID_Type.All;
+					ids = MenuFunctionsUtilities.SelectIDS(ref idType);
+					if (idType == MenuFunctionsUtilities.ID_Type.All)
 					{
-						flag = true;
+						allIds = true;
 					}
-					if (text4.Equals(""))
+					if (ids.Equals(""))
 					{
 						application.ScreenUpdating = true;
 						return;
@@ -337,15 +337,15 @@ namespace ActuarialExcelAddin.Menus
 				}
 				else
 				{
-					text4 = Preselected_IDs;
+					ids = Preselected_IDs;
 				}
 				// Turns the ID text into a dictionary keyed by ID. The loop below only checks its
 				// keys, and CountIDs gives the progress bar's maximum.
-				Dictionary<int, bool> dictionary = MenuFunctionsUtilities.DecomposeList(text4);
-				int num4 = MenuFunctionsUtilities.CountIDs(dictionary);
+				Dictionary<int, bool> selectedIds = MenuFunctionsUtilities.DecomposeList(ids);
+				int idCount = MenuFunctionsUtilities.CountIDs(selectedIds);
 				System.Windows.Forms.Cursor.Current = Cursors.WaitCursor;
 				progress = new Progress();
-				progress.SetMaximum(num4);
+				progress.SetMaximum(idCount);
 				progress.Reset();
 				// Wraps Excel's main window handle. In this method the wrapper is not passed to
 				// the progress form, and it is released once the form shows.
@@ -354,71 +354,68 @@ namespace ActuarialExcelAddin.Menus
 				application.ScreenUpdating = false;
 				progress.Show();
 				nativeWindow.ReleaseHandle();
-				if (!flag)
+				if (!allIds)
 				{
 					// For example, scenario "Base" with IDs "1-5" gives the sheet name "Res.Base
 					// (1-5)", and selecting All gives "Res.Base(All)".
-					text2 = "Res." + text + " (" + text4 + ")";
+					sheetName = "Res." + scenario + " (" + ids + ")";
 				}
 				else
 				{
-					text2 = "Res." + text + "(All)";
+					sheetName = "Res." + scenario + "(All)";
 				}
 				// Excel refuses sheet names of more than 31 characters, so a longer name is cut.
-				text2 = text2.Substring(0, Math.Min(31, text2.Length));
+				sheetName = sheetName.Substring(0, Math.Min(31, sheetName.Length));
 				// A sheet with the same name is replaced. Alerts are off only around the Delete,
 				// so Excel does not ask for confirmation.
-				if (MenuFunctionsUtilities.FindWorksheet(text2) != null)
+				if (MenuFunctionsUtilities.FindWorksheet(sheetName) != null)
 				{
-					application.StatusBar = "Processing ... deleting sheet." + text2;
-					Microsoft.Office.Interop.Excel.Application application2 = Globals.ThisAddIn.Application;
-					application2.DisplayAlerts = false;
-					application.ActiveWorkbook.Worksheets[text2].Delete();
-					application2.DisplayAlerts = true;
+					application.StatusBar = "Processing ... deleting sheet." + sheetName;
+					application.DisplayAlerts = false;
+					application.ActiveWorkbook.Worksheets[sheetName].Delete();
+					application.DisplayAlerts = true;
 				}
 				// Sheets.Add activates the new sheet, which is why ActiveSheet is then renamed and
 				// coloured.
 				application.Sheets.Add();
 				application.ActiveSheet.Tab.ColorIndex = 4;
-				application.ActiveSheet.Name = text2;
+				application.ActiveSheet.Name = sheetName;
 				application.Sheets["Output"].Select();
 				application.Range["A1"].Select();
 				// Copies Output's header row from A1 to the last filled cell on its right. The
 				// paste below keeps only values and number formats.
 				application.Range[(Range)application.Selection, ((Range)application.Selection).End[XlDirection.xlToRight]].Select();
 				((Range)application.Selection).Copy(Type.Missing);
-				Worksheet worksheet4 = worksheet;
-				Worksheet worksheet5 = application.Worksheets[text2];
-				worksheet5.Range["A1"].PasteSpecial(XlPasteType.xlPasteValuesAndNumberFormats, XlPasteSpecialOperation.xlPasteSpecialOperationNone, false, false);
-				Range source = worksheet5.Range["A1"];
-				source = source.Range[source, source.End[XlDirection.xlToRight]];
-				source.HorizontalAlignment = Microsoft.Office.Interop.Excel.Constants.xlRight;
-				source.VerticalAlignment = Microsoft.Office.Interop.Excel.Constants.xlBottom;
-				source.WrapText = true;
-				Range range = source;
-				range.Font.FontStyle = "Bold";
-				range.Font.ColorIndex = 5;
-				range.Borders[XlBordersIndex.xlEdgeBottom].LineStyle = XlLineStyle.xlContinuous;
-				range.Borders[XlBordersIndex.xlEdgeBottom].Weight = XlBorderWeight.xlMedium;
-				range.Interior.ColorIndex = 6;
-				range.Interior.Pattern = XlPattern.xlPatternSolid;
+				Worksheet resultSheet = application.Worksheets[sheetName];
+				resultSheet.Range["A1"].PasteSpecial(XlPasteType.xlPasteValuesAndNumberFormats, XlPasteSpecialOperation.xlPasteSpecialOperationNone, false, false);
+				Range header = resultSheet.Range["A1"];
+				header = header.Range[header, header.End[XlDirection.xlToRight]];
+				header.HorizontalAlignment = Microsoft.Office.Interop.Excel.Constants.xlRight;
+				header.VerticalAlignment = Microsoft.Office.Interop.Excel.Constants.xlBottom;
+				header.WrapText = true;
+				header.Font.FontStyle = "Bold";
+				header.Font.ColorIndex = 5;
+				header.Borders[XlBordersIndex.xlEdgeBottom].LineStyle = XlLineStyle.xlContinuous;
+				header.Borders[XlBordersIndex.xlEdgeBottom].Weight = XlBorderWeight.xlMedium;
+				header.Interior.ColorIndex = 6;
+				header.Interior.Pattern = XlPattern.xlPatternSolid;
 				// Counts the rows in the "Data" block, including the header, so the loop starts at
 				// row 2.
-				num = application.Range["Data"].Rows.Count;
-				num2 = 2L;
-				int num3 = 1;
-				string leftSide = "";
+				dataRowCount = application.Range["Data"].Rows.Count;
+				resultRow = 2L;
+				int memberNo = 1;
+				string previousId = "";
 				// Walks Output row 1 to its first empty cell. That cell's column number sets how
 				// wide each copied result row is.
-				Range range2 = worksheet.Range["A1"];
-				while (range2.Value != null)
+				Range firstEmptyHeader = outputSheet.Range["A1"];
+				while (firstEmptyHeader.Value != null)
 				{
-					range2 = range2.Offset[0, 1];
+					firstEmptyHeader = firstEmptyHeader.Offset[0, 1];
 				}
 				Stopwatch stopwatch = Stopwatch.StartNew();
 				// Visits Data rows in sheet order, so result rows follow the order of the Data
 				// sheet and not the order of the ID list.
-				for (int i = 2; i <= num; i++)
+				for (int i = 2; i <= dataRowCount; i++)
 				{
 					// Stop was pressed in the progress window. The method restores Excel and
 					// returns, and the finally block also runs.
@@ -437,43 +434,43 @@ namespace ActuarialExcelAddin.Menus
 					// Column A of Data holds the member ID. Rows whose ID is not in the selection
 					// are skipped.
 					int id = Convert.ToInt32(application.Range["Data!A" + Convert.ToString(i)].Value);
-					if (dictionary.ContainsKey(id))
+					if (selectedIds.ContainsKey(id))
 					{
-						progress.SetText("Processing row " + num3.ToString() + " on " + num4.ToString());
+						progress.SetText("Processing row " + memberNo.ToString() + " on " + idCount.ToString());
 						progress.Increment();
-						num3++;
+						memberNo++;
 						// Writing the ID drives the whole model. With automatic calculation,
 						// Output row 2 reflects this member by the next line.
 						application.Range["ID"].Value = id;
 						application.ScreenUpdating = false;
 						// Warns when Output A2 still equals the ID of the member processed just
 						// before.
-						if (Convert.ToString(worksheet.Range["A2"].Value).Equals(leftSide))
+						if (Convert.ToString(outputSheet.Range["A2"].Value).Equals(previousId))
 						{
 							MessageBox.Show("Same ID twice");
 						}
 						// Spans from A2 to the last header's column. For example, if headers fill
 						// A:E, the first empty cell is F (column 6), so the range is A2:E2.
-						Range range3 = worksheet.Range[worksheet4.Range["A2"].get_Address(Type.Missing, Type.Missing, XlReferenceStyle.xlA1, Type.Missing, Type.Missing) + ":" + worksheet4.Range["A2"].Offset[0, range2.Column - 2].get_Address(Type.Missing, Type.Missing, XlReferenceStyle.xlA1, Type.Missing, Type.Missing)];
-						range3.Copy(Type.Missing);
-						string address = "A" + num2.ToString();
+						Range outputRow = outputSheet.Range[outputSheet.Range["A2"].get_Address(Type.Missing, Type.Missing, XlReferenceStyle.xlA1, Type.Missing, Type.Missing) + ":" + outputSheet.Range["A2"].Offset[0, firstEmptyHeader.Column - 2].get_Address(Type.Missing, Type.Missing, XlReferenceStyle.xlA1, Type.Missing, Type.Missing)];
+						outputRow.Copy(Type.Missing);
+						string address = "A" + resultRow.ToString();
 						// Assigns values directly. The result sheet gets numbers, not formulas
 						// that would change on the next ID.
-						worksheet5.Range[worksheet5.Range[address], worksheet5.Range[address].Offset[0, range2.Column - 2]].Value = range3.Value;
-						num2++;
+						resultSheet.Range[resultSheet.Range[address], resultSheet.Range[address].Offset[0, firstEmptyHeader.Column - 2]].Value = outputRow.Value;
+						resultRow++;
 						// Remembers this Data ID for the repeat check on the next matching row.
-						leftSide = Convert.ToString(application.Range["Data!A" + Convert.ToString(i)].Value);
-						application.StatusBar = i.ToString() + "/" + num4.ToString();
+						previousId = Convert.ToString(application.Range["Data!A" + Convert.ToString(i)].Value);
+						application.StatusBar = i.ToString() + "/" + idCount.ToString();
 					}
 				}
 				// Selects the filled block of the result sheet and gives it a workbook name made
 				// from the cleaned sheet name.
-				application.StatusBar = "En traitement...Autofit " + text2;
-				application.Sheets[text2].Select();
+				application.StatusBar = "En traitement...Autofit " + sheetName;
+				application.Sheets[sheetName].Select();
 				application.Range["A1"].Select();
 				application.Range[application.Selection, ((Range)application.Selection).End[XlDirection.xlToRight]].Select();
 				application.Range[application.Selection, ((Range)application.Selection).End[XlDirection.xlDown]].Select();
-				application.ActiveWorkbook.Names.Add(MenuFunctionsUtilities.CleanString(text2), application.Selection);
+				application.ActiveWorkbook.Names.Add(MenuFunctionsUtilities.CleanString(sheetName), application.Selection);
 				application.Cells.EntireColumn.AutoFit();
 				application.Range["A2"].Select();
 				// Freezing at A2 keeps the header row in view, and the AutoFilter is placed on row
@@ -484,28 +481,28 @@ namespace ActuarialExcelAddin.Menus
 				// Applies the shared layout, then overrides parts of it. The right footer shows
 				// the scenario in large bold Arial, the top and bottom margins are narrower, and
 				// page numbering starts at 1.
-				MiseEnPage(worksheet5, XlPageOrientation.xlLandscape, "", null);
-				string text5 = "";
+				MiseEnPage(resultSheet, XlPageOrientation.xlLandscape, "", null);
+				string footerScenario = "";
 				if (MenuFunctionsUtilities.RangeNameExists("Scenario"))
 				{
-					text5 = Convert.ToString(application.Range["Scenario"].Value);
+					footerScenario = Convert.ToString(application.Range["Scenario"].Value);
 				}
-				dynamic value2 = application.ActiveSheet.PageSetup;
-				value2.RightFooter = "&\"Arial,Bold\"&28" + text5;
-				value2.HeaderMargin = application.InchesToPoints(0.25);
-				value2.BottomMargin = application.InchesToPoints(0.75);
-				value2.FooterMargin = application.InchesToPoints(0.25);
-				value2.FirstPageNumber = 1;
+				dynamic pageSetup = application.ActiveSheet.PageSetup;
+				pageSetup.RightFooter = "&\"Arial,Bold\"&28" + footerScenario;
+				pageSetup.HeaderMargin = application.InchesToPoints(0.25);
+				pageSetup.BottomMargin = application.InchesToPoints(0.75);
+				pageSetup.FooterMargin = application.InchesToPoints(0.25);
+				pageSetup.FirstPageNumber = 1;
 				stopwatch.Stop();
 				double totalSeconds = stopwatch.Elapsed.TotalSeconds;
 				// Splits the elapsed seconds into minutes and seconds. For example, 135.4 s gives
 				// 2 and 15.4, shown as "Time: 2:15.40".
-				int num5 = Convert.ToInt32(Math.Floor(totalSeconds / 60.0));
-				double num6 = totalSeconds - num5 * 60;
+				int minutes = Convert.ToInt32(Math.Floor(totalSeconds / 60.0));
+				double seconds = totalSeconds - minutes * 60;
 				activeWorkbook.Activate();
-				MenuFunctionsUtilities.InsertComment(worksheet5, "Time: " + num5.ToString() + ":" + num6.ToString("00.00"));
-				worksheet5.Activate();
-				worksheet5.Range["A1"].Activate();
+				MenuFunctionsUtilities.InsertComment(resultSheet, "Time: " + minutes.ToString() + ":" + seconds.ToString("00.00"));
+				resultSheet.Activate();
+				resultSheet.Range["A1"].Activate();
 				application.StatusBar = false;
 				application.ScreenUpdating = true;
 				// The sound plays only for interactive runs, so a caller passing its own IDs gets
@@ -531,7 +528,7 @@ namespace ActuarialExcelAddin.Menus
 					progress.Hide();
 				}
 				// Clears the stay-awake request that was made at the start of the run.
-				MenuFunctions.SetThreadExecutionState(MenuFunctions.EXECUTION_STATE.ES_CONTINUOUS);
+				SetThreadExecutionState(EXECUTION_STATE.ES_CONTINUOUS);
 				application.Calculation = XlCalculation.xlCalculationAutomatic;
 				System.Windows.Forms.Cursor.Current = Cursors.Default;
 			}
@@ -544,37 +541,37 @@ namespace ActuarialExcelAddin.Menus
 		/// </summary>
 		public void ColorTab()
 		{
-			int num = 0;
-			string text = null;
+			int index = 0;
+			string name = null;
 			Microsoft.Office.Interop.Excel.Application application = Globals.ThisAddIn.Application;
-			num = 1;
-			while (num <= application.ActiveWorkbook.Worksheets.Count)
+			index = 1;
+			while (index <= application.ActiveWorkbook.Worksheets.Count)
 			{
-				text = application.ActiveWorkbook.Worksheets[num].Name.ToUpper();
+				name = application.ActiveWorkbook.Worksheets[index].Name.ToUpper();
 				// Prefixes are tested in this order and the first match wins. For example,
 				// "Data_2" becomes "DATA_2" and gets 6, and "Res.Base" gets 4.
-				if (text.StartsWith("DATA", StringComparison.Ordinal) || text.StartsWith("INPUT", StringComparison.Ordinal) || text.StartsWith("PRM", StringComparison.Ordinal) || text.StartsWith("PARAM", StringComparison.Ordinal) || text.StartsWith("HYP", StringComparison.Ordinal))
+				if (name.StartsWith("DATA", StringComparison.Ordinal) || name.StartsWith("INPUT", StringComparison.Ordinal) || name.StartsWith("PRM", StringComparison.Ordinal) || name.StartsWith("PARAM", StringComparison.Ordinal) || name.StartsWith("HYP", StringComparison.Ordinal))
 				{
-					application.ActiveWorkbook.Sheets[num].Tab.ColorIndex = 6;
+					application.ActiveWorkbook.Sheets[index].Tab.ColorIndex = 6;
 				}
-				else if (text.StartsWith("CALC", StringComparison.Ordinal) || text.StartsWith("FACT", StringComparison.Ordinal) || text.StartsWith("STATEMENT", StringComparison.Ordinal))
+				else if (name.StartsWith("CALC", StringComparison.Ordinal) || name.StartsWith("FACT", StringComparison.Ordinal) || name.StartsWith("STATEMENT", StringComparison.Ordinal))
 				{
-					application.ActiveWorkbook.Sheets[num].Tab.ColorIndex = 5;
+					application.ActiveWorkbook.Sheets[index].Tab.ColorIndex = 5;
 				}
-				else if (text == "OUTPUT")
+				else if (name == "OUTPUT")
 				{
-					application.ActiveWorkbook.Sheets[num].Tab.ColorIndex = 26;
+					application.ActiveWorkbook.Sheets[index].Tab.ColorIndex = 26;
 				}
-				else if (text.StartsWith("RES.", StringComparison.Ordinal))
+				else if (name.StartsWith("RES.", StringComparison.Ordinal))
 				{
-					application.ActiveWorkbook.Sheets[num].Tab.ColorIndex = 4;
+					application.ActiveWorkbook.Sheets[index].Tab.ColorIndex = 4;
 				}
-				else if (text.StartsWith("TABL.", StringComparison.Ordinal))
+				else if (name.StartsWith("TABL.", StringComparison.Ordinal))
 				{
-					application.ActiveWorkbook.Sheets[num].Tab.ColorIndex = 3;
+					application.ActiveWorkbook.Sheets[index].Tab.ColorIndex = 3;
 				}
 				// Worksheets is 1-based, so the index runs from 1 to Count.
-				num++;
+				index++;
 			}
 		}
 
@@ -591,25 +588,25 @@ namespace ActuarialExcelAddin.Menus
 			Utilities.Logging logger = Globals.ThisAddIn.Logger;
 			try
 			{
-				bool flag = false;
-				bool flag2 = false;
-				Worksheet worksheet = null;
-				Worksheet worksheet2 = null;
+				bool dataFound = false;
+				bool inputFound = false;
+				Worksheet dataSheet = null;
+				Worksheet inputSheet = null;
 				// Screen updating is on here, but MiseEnPage turns it off when it returns.
 				application.ScreenUpdating = true;
 				application.StatusBar = Mess.EnTraitement;
 
-				worksheet = MenuFunctionsUtilities.FindWorksheet("Data");
-				if (worksheet != null)
+				dataSheet = MenuFunctionsUtilities.FindWorksheet("Data");
+				if (dataSheet != null)
 				{
-					flag = true;
+					dataFound = true;
 				}
-				worksheet2 = MenuFunctionsUtilities.FindWorksheet("Input");
-				if (worksheet2 != null)
+				inputSheet = MenuFunctionsUtilities.FindWorksheet("Input");
+				if (inputSheet != null)
 				{
-					flag2 = true;
+					inputFound = true;
 				}
-				if (!flag)
+				if (!dataFound)
 				{
 					MessageBox.Show(Mess.FeuilleDataNonPresente, "Data Sheet Missing", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					application.ScreenUpdating = true;
@@ -624,52 +621,51 @@ namespace ActuarialExcelAddin.Menus
 				progress.Show(nativeWindow);
 				progress.SetText("Formattage");
 				progress.SetMaximum(15);
-				MiseEnPage(worksheet, XlPageOrientation.xlLandscape, "", progress);
-				worksheet.Tab.ColorIndex = (XlColorIndex)6;
+				MiseEnPage(dataSheet, XlPageOrientation.xlLandscape, "", progress);
+				dataSheet.Tab.ColorIndex = (XlColorIndex)6;
 				// Any existing Input sheet is deleted without a prompt and built again from
 				// scratch.
-				if (flag2)
+				if (inputFound)
 				{
-					worksheet2.Select();
+					inputSheet.Select();
 					application.DisplayAlerts = false;
-					worksheet2.Delete();
+					inputSheet.Delete();
 					application.DisplayAlerts = true;
 				}
 				progress.Reset();
 				progress.SetText("Ajout de la page");
 				application.Sheets.Add();
-				worksheet2 = application.ActiveSheet;
-				worksheet2.Name = "Input";
-				worksheet2.Tab.ColorIndex = (XlColorIndex)6;
+				inputSheet = application.ActiveSheet;
+				inputSheet.Name = "Input";
+				inputSheet.Tab.ColorIndex = (XlColorIndex)6;
 				// Data is selected so that the unqualified application.Range calls in the column
 				// loop below refer to Data cells.
-				worksheet.Select();
+				dataSheet.Select();
 				if (MenuFunctionsUtilities.RangeNameExists("Data"))
 				{
 					application.ActiveWorkbook.Names.Item("Data", Type.Missing, Type.Missing).Delete();
 				}
 				// Formats Data's header row from A1 to the last filled header cell.
-				Range range = worksheet.Range["A1"];
-				range = worksheet.Range[range, range.End[XlDirection.xlToRight]];
+				Range range = dataSheet.Range["A1"];
+				range = dataSheet.Range[range, range.End[XlDirection.xlToRight]];
 				range.HorizontalAlignment = Microsoft.Office.Interop.Excel.Constants.xlRight;
 				range.VerticalAlignment = Microsoft.Office.Interop.Excel.Constants.xlBottom;
 				range.WrapText = true;
-				Range range2 = range;
-				range2.Font.FontStyle = "Bold";
-				range2.Font.ColorIndex = 5;
-				range2.Borders[XlBordersIndex.xlEdgeBottom].LineStyle = XlLineStyle.xlContinuous;
-				range2.Borders[XlBordersIndex.xlEdgeBottom].Weight = XlBorderWeight.xlMedium;
-				range2.Interior.ColorIndex = 6;
-				range2.Interior.Pattern = XlPattern.xlPatternSolid;
+				range.Font.FontStyle = "Bold";
+				range.Font.ColorIndex = 5;
+				range.Borders[XlBordersIndex.xlEdgeBottom].LineStyle = XlLineStyle.xlContinuous;
+				range.Borders[XlBordersIndex.xlEdgeBottom].Weight = XlBorderWeight.xlMedium;
+				range.Interior.ColorIndex = 6;
+				range.Interior.Pattern = XlPattern.xlPatternSolid;
 				// The number of header columns sets the loop counts and the size of the Input
 				// column.
 				int count = range.Cells.Count;
-				Range range3 = MenuFunctionsUtilities.SelectDownRight(worksheet, "A1");
+				Range dataRange = MenuFunctionsUtilities.SelectDownRight(dataSheet, "A1");
 				// The maximum is 3 * (count - 1) + 15, which matches 2 * count loop steps plus the
 				// 14 steps of the final MiseEnPage call.
 				progress.SetMaximum(3 * (count - 1) + 15);
 				progress.Reset();
-				application.ActiveWorkbook.Names.Add("Data", range3);
+				application.ActiveWorkbook.Names.Add("Data", dataRange);
 				// Sets a number format on each Data column according to its header text.
 				for (int i = 1; i <= count; i++)
 				{
@@ -689,103 +685,100 @@ namespace ActuarialExcelAddin.Menus
 					progress.SetText("Formattage de colonnes #" + i.ToString());
 					progress.Increment();
 					System.Windows.Forms.Application.DoEvents();
-					Range range5 = application.Range[MenuFunctionsUtilities.RowToCol(i) + "1"];
+					Range columnTop = application.Range[MenuFunctionsUtilities.RowToCol(i) + "1"];
 					// Covers column i from row 1 down to the last row of the Data block.
-					Range range6 = range5.Offset[range3.Rows.Count - 1, Type.Missing];
-					Range destination = application.Range[range5, range6];
-					string text3 = MenuFunctionsUtilities.CleanString(application.Range[MenuFunctionsUtilities.RowToCol(i) + "1"].Value).ToUpper();
+					Range columnBottom = columnTop.Offset[dataRange.Rows.Count - 1, Type.Missing];
+					Range dataColumn = application.Range[columnTop, columnBottom];
+					string header = MenuFunctionsUtilities.CleanString(application.Range[MenuFunctionsUtilities.RowToCol(i) + "1"].Value).ToUpper();
 					// Tests run in order on the cleaned, upper-cased header. AGE or the prefixes
 					// SERV, PART and CS get two decimals. DT or DATE get a date format. NOQPP,
 					// NOARC, NOCRA and ID get "#". NAS and SIN get 000-000-000. SAL and EAR get
 					// currency. Anything else gets "#,##0". For example, "SERVICE" takes 4
 					// letters, "SERV", and gets two decimals.
-					if (text3 == "AGE" || TakeIsEqual(text3.Take(4), "SERV") || TakeIsEqual(text3.Take(4), "PART") || TakeIsEqual(text3.Take(2), "CS"))
+					if (header == "AGE" || TakeIsEqual(header.Take(4), "SERV") || TakeIsEqual(header.Take(4), "PART") || TakeIsEqual(header.Take(2), "CS"))
 					{
-						destination.NumberFormat = "#,##0.00";
+						dataColumn.NumberFormat = "#,##0.00";
 					}
-					else if (TakeIsEqual(text3.Take(2), "DT") || TakeIsEqual(text3.Take(4), "DATE"))
+					else if (TakeIsEqual(header.Take(2), "DT") || TakeIsEqual(header.Take(4), "DATE"))
 					{
-						destination.NumberFormat = "yyyy mmm dd;@";
+						dataColumn.NumberFormat = "yyyy mmm dd;@";
 					}
-					else if (text3 == "NOQPP" || text3 == "NOARC" || text3 == "NOCRA" || text3 == "ID")
+					else if (header == "NOQPP" || header == "NOARC" || header == "NOCRA" || header == "ID")
 					{
-						destination.NumberFormat = "#";
+						dataColumn.NumberFormat = "#";
 					}
-					else if (text3 == "NAS" || text3 == "SIN")
+					else if (header == "NAS" || header == "SIN")
 					{
-						destination.NumberFormat = "000-000-000";
+						dataColumn.NumberFormat = "000-000-000";
 					}
-					else if (TakeIsEqual(text3.Take(3), "SAL") || TakeIsEqual(text3.Take(3), "EAR"))
+					else if (TakeIsEqual(header.Take(3), "SAL") || TakeIsEqual(header.Take(3), "EAR"))
 					{
-						destination.NumberFormat = "$* #,##0.00";
+						dataColumn.NumberFormat = "$* #,##0.00";
 					}
 					else
 					{
-						destination.NumberFormat = "#,##0";
+						dataColumn.NumberFormat = "#,##0";
 					}
 				}
 				// Fills column A of Input with formulas that point back to the Data headers,
 				// turning the header row into a column.
-				Worksheet worksheet3 = worksheet2;
-				int num3 = 1;
-				int num2 = 1;
-				int num4 = 0;
-				while (num4 <= count - 1)
+				int firstRow = 1;
+				int firstColumn = 1;
+				int k = 0;
+				while (k <= count - 1)
 				{
-					Range cell = worksheet3.Range[MenuFunctionsUtilities.RowToCol(num2) + (num3 + num4).ToString()];
+					Range cell = inputSheet.Range[MenuFunctionsUtilities.RowToCol(firstColumn) + (firstRow + k).ToString()];
 					// The relative R1C1 reference leads from row 1 + k of the column back to Data
 					// row 1, k columns to the right. For example, at k = 2 the cell in row 3 gets
 					// R[-2]C[2], which is the third header along.
-					cell.FormulaR1C1 = "=Data!R[" + (-num4).ToString() + "]C[" + num4.ToString() + "]";
-					progress.SetText("Transposition #" + num4.ToString());
+					cell.FormulaR1C1 = "=Data!R[" + (-k).ToString() + "]C[" + k.ToString() + "]";
+					progress.SetText("Transposition #" + k.ToString());
 					progress.Increment();
 					System.Windows.Forms.Application.DoEvents();
-					num4++;
+					k++;
 				}
 				// The name "Id" matches the "ID" checks elsewhere, since Excel names ignore case.
-				range = worksheet2.Range["B1"];
+				range = inputSheet.Range["B1"];
 				application.ActiveWorkbook.Names.Add("Id", range);
 				// R[1]C[-1] from B1 is Data!A2, the first member's ID. It is then pasted over
 				// itself as a value, so B1 stays a plain ID the user can change.
 				range.FormulaR1C1 = "=Data!R[1]C[-1]";
 				range.Copy(Type.Missing);
 				range.PasteSpecial(XlPasteType.xlPasteValues, XlPasteSpecialOperation.xlPasteSpecialOperationNone, false, false);
-				range = worksheet2.Range["B2"];
+				range = inputSheet.Range["B2"];
 				// ROW() is used as the column index. For example, B5 returns column 5 of the Data
 				// row whose first cell equals Id, which matches the header shown in A5.
 				range.FormulaR1C1 = "=VLOOKUP(Id,Data,ROW(),FALSE)";
-				string text = "B2:B" + Convert.ToString(count);
-				Range fillRange = worksheet2.Range[text];
+				Range fillRange = inputSheet.Range["B2:B" + Convert.ToString(count)];
 				// Copies the lookup down to row count, one row per header.
 				range.AutoFill(fillRange);
 				// Gives the whole Input block a default format of "#,##0", right-aligned. Fields
 				// the loop below does not match keep this format.
-				range = MenuFunctionsUtilities.SelectDownRight(worksheet2, "A1");
+				range = MenuFunctionsUtilities.SelectDownRight(inputSheet, "A1");
 				range.NumberFormat = "#,##0";
 				range.HorizontalAlignment = Microsoft.Office.Interop.Excel.Constants.xlRight;
 				range.EntireColumn.AutoFit();
 				// Styles the header labels in column A, from A1 down to the last filled cell, as a
 				// bordered, bold, coloured block.
-				range = worksheet2.Range["A1"];
+				range = inputSheet.Range["A1"];
 				range = range.Range[range, range.End[XlDirection.xlDown]];
 				range.HorizontalAlignment = Microsoft.Office.Interop.Excel.Constants.xlLeft;
-				Range range7 = range;
 				Border leftBorder = range.Borders[XlBordersIndex.xlEdgeLeft];
 				leftBorder.LineStyle = XlLineStyle.xlContinuous;
 				leftBorder.Weight = XlBorderWeight.xlMedium;
-				Border topBorder = range7.Borders[XlBordersIndex.xlEdgeTop];
+				Border topBorder = range.Borders[XlBordersIndex.xlEdgeTop];
 				topBorder.LineStyle = XlLineStyle.xlContinuous;
 				topBorder.Weight = XlBorderWeight.xlMedium;
-				Border bottomBorder = range7.Borders[XlBordersIndex.xlEdgeBottom];
+				Border bottomBorder = range.Borders[XlBordersIndex.xlEdgeBottom];
 				bottomBorder.LineStyle = XlLineStyle.xlContinuous;
 				bottomBorder.Weight = XlBorderWeight.xlMedium;
-				Border rightBorder = range7.Borders[XlBordersIndex.xlEdgeRight];
+				Border rightBorder = range.Borders[XlBordersIndex.xlEdgeRight];
 				rightBorder.LineStyle = XlLineStyle.xlContinuous;
 				rightBorder.Weight = XlBorderWeight.xlMedium;
-				Interior interior = range7.Interior;
+				Interior interior = range.Interior;
 				interior.ColorIndex = 6;
 				interior.Pattern = XlPattern.xlPatternSolid;
-				Microsoft.Office.Interop.Excel.Font font = range7.Font;
+				Microsoft.Office.Interop.Excel.Font font = range.Font;
 				font.Name = "Comic Sans MS";
 				font.FontStyle = "Bold";
 				font.Size = 12;
@@ -797,43 +790,42 @@ namespace ActuarialExcelAddin.Menus
 				for (int i = 1; i <= count; i++)
 				{
 					// range starts at A1, so range.Range["A" + i] is the same as sheet cell A{i}.
-					Range range8 = range.Range["A" + Convert.ToString(i)];
-					string text4 = MenuFunctionsUtilities.CleanString(Convert.ToString(range8.Value).ToUpper());
-					Range range9 = worksheet2.Range["B" + Convert.ToString(i)];
+					Range cell = range.Range["A" + Convert.ToString(i)];
+					string fieldName = MenuFunctionsUtilities.CleanString(Convert.ToString(cell.Value).ToUpper());
+					Range valueCell = inputSheet.Range["B" + Convert.ToString(i)];
 					// Names.Add points a name at the new cell even if that name is already
 					// defined.
-					application.ActiveWorkbook.Names.Add(text4, range9);
+					application.ActiveWorkbook.Names.Add(fieldName, valueCell);
 					progress.SetText("Formattage #" + i.ToString());
 					progress.Increment();
 					System.Windows.Forms.Application.DoEvents();
-					range8 = range.Range["B" + Convert.ToString(i)];
-					string text5 = text4.ToUpper();
-					if (TakeIsEqual(text5.Take(2), "DT") || TakeIsEqual(text5.Take(4), "DATE"))
+					cell = range.Range["B" + Convert.ToString(i)];
+					if (TakeIsEqual(fieldName.Take(2), "DT") || TakeIsEqual(fieldName.Take(4), "DATE"))
 					{
-						range8.NumberFormat = "yyyy mmm dd;@";
+						cell.NumberFormat = "yyyy mmm dd;@";
 					}
-					else if (text5 == "AGE" || TakeIsEqual(text5.Take(4), "SERV") || TakeIsEqual(text5.Take(4), "PART") || TakeIsEqual(text5.Take(2), "CS"))
+					else if (fieldName == "AGE" || TakeIsEqual(fieldName.Take(4), "SERV") || TakeIsEqual(fieldName.Take(4), "PART") || TakeIsEqual(fieldName.Take(2), "CS"))
 					{
-						range8.NumberFormat = "#,##0.00";
+						cell.NumberFormat = "#,##0.00";
 					}
-					else if (text5 == "NOQPP" || text5 == "NOARC" || text5 == "NOCRA" || text5 == "ID")
+					else if (fieldName == "NOQPP" || fieldName == "NOARC" || fieldName == "NOCRA" || fieldName == "ID")
 					{
-						range8.NumberFormat = "#";
+						cell.NumberFormat = "#";
 					}
-					else if (text5 == "NAS" || text5 == "SIN")
+					else if (fieldName == "NAS" || fieldName == "SIN")
 					{
-						range8.NumberFormat = "000-000-000";
+						cell.NumberFormat = "000-000-000";
 					}
-					else if (TakeIsEqual(text5.Take(3), "SAL") || TakeIsEqual(text5.Take(3), "EAR"))
+					else if (TakeIsEqual(fieldName.Take(3), "SAL") || TakeIsEqual(fieldName.Take(3), "EAR"))
 					{
-						range8.NumberFormat = "$* #,##0.00";
+						cell.NumberFormat = "$* #,##0.00";
 					}
 					application.StatusBar = Mess.EnTraitement + " " + Convert.ToString(i) + "/" + Convert.ToString(count);
 				}
 				// Puts Input into portrait layout. This uses the last 14 steps of the progress
 				// maximum.
-				MiseEnPage(worksheet2, XlPageOrientation.xlPortrait, "", progress);
-				worksheet2.Activate();
+				MiseEnPage(inputSheet, XlPageOrientation.xlPortrait, "", progress);
+				inputSheet.Activate();
 				application.StatusBar = "";
 				application.ScreenUpdating = true;
 			}
@@ -886,11 +878,10 @@ namespace ActuarialExcelAddin.Menus
 		public string FindCol(int Shift = 0)
 		{
 			Microsoft.Office.Interop.Excel.Application application = Globals.ThisAddIn.Application;
-			string text = null;
-			text = application.ActiveCell.get_Address(Type.Missing, Type.Missing, XlReferenceStyle.xlA1, Type.Missing, Type.Missing);
+			string address = application.ActiveCell.get_Address(Type.Missing, Type.Missing, XlReferenceStyle.xlA1, Type.Missing, Type.Missing);
 			// "$B$5" gives the column letters "B"; Shift moves the last letter along.
-			text = text.Substring(1, text.IndexOf("$", 1) - 1);
-			return text.Substring(0, text.Length - 1) + Convert.ToChar(text[text.Length - 1] + Shift).ToString();
+			address = address.Substring(1, address.IndexOf("$", 1) - 1);
+			return address.Substring(0, address.Length - 1) + Convert.ToChar(address[address.Length - 1] + Shift).ToString();
 		}
 
 		/// <summary>
@@ -905,9 +896,9 @@ namespace ActuarialExcelAddin.Menus
 			Progress progress = null;
 			try
 			{
-				long num = 0L;
-				long num2 = 0L;
-				string text = null;
+				long row = 0L;
+				long dataRowCount = 0L;
+				string statementType = null;
 
 				application.ScreenUpdating = false;
 				application.StatusBar = "Processing...";
@@ -929,50 +920,49 @@ namespace ActuarialExcelAddin.Menus
 					application.ScreenUpdating = true;
 					return;
 				}
-				MenuFunctionsUtilities.ID_Type iDType = MenuFunctionsUtilities.ID_Type.All;
-				string text2 = MenuFunctionsUtilities.SelectIDS(ref iDType);
-				if (text2.Equals(""))
+				MenuFunctionsUtilities.ID_Type idType = MenuFunctionsUtilities.ID_Type.All;
+				string ids = MenuFunctionsUtilities.SelectIDS(ref idType);
+				if (ids.Equals(""))
 				{
 					application.StatusBar = false;
 					application.ScreenUpdating = true;
 					return;
 				}
 				Workbook activeWorkbook = application.ActiveWorkbook;
-				Dictionary<int, bool> sequences = MenuFunctionsUtilities.DecomposeList(text2);
+				Dictionary<int, bool> selectedIds = MenuFunctionsUtilities.DecomposeList(ids);
 				// Relative folder and file names below are created in the workbook's own folder.
 				Directory.SetCurrentDirectory(application.ActiveWorkbook.Path);
-				string text3 = "statement_";
 				// For example, with "_statement_folder" set to "A" the folder is "statement_A_"
 				// followed by the date and time. An existing folder with the same name is deleted
 				// with its contents.
-				string text4 = text3 + DateTime.Now.ToString("yyyyMMdd_HHmm");
+				string folder = "statement_" + DateTime.Now.ToString("yyyyMMdd_HHmm");
 				if (MenuFunctionsUtilities.RangeNameExists("_statement_folder"))
 				{
-					string str = Convert.ToString(application.Range["_statement_folder"].Value);
-					text4 = "statement_" + str + "_" + DateTime.Now.ToString("yyyyMMdd_HHmm");
+					string folderName = Convert.ToString(application.Range["_statement_folder"].Value);
+					folder = "statement_" + folderName + "_" + DateTime.Now.ToString("yyyyMMdd_HHmm");
 				}
-				if (Directory.Exists(text4))
+				if (Directory.Exists(folder))
 				{
-					Directory.Delete(text4, true);
+					Directory.Delete(folder, true);
 				}
 				// PDF_list is rebuilt on every run. Column A holds the member ID and column B the
 				// statement type.
-				Worksheet worksheet = MenuFunctionsUtilities.FindWorksheet("PDF_list");
-				if (worksheet != null)
+				Worksheet pdfList = MenuFunctionsUtilities.FindWorksheet("PDF_list");
+				if (pdfList != null)
 				{
 					application.DisplayAlerts = false;
-					worksheet.Delete();
+					pdfList.Delete();
 					application.DisplayAlerts = true;
 				}
-				worksheet = activeWorkbook.Worksheets.Add();
-				worksheet.Name = "PDF_list";
-				worksheet.Range["A1"].Value = "ID";
-				worksheet.Range["B1"].Value = "Statement Type";
-				Directory.CreateDirectory(text4);
-				int num3 = 0;
-				num2 = application.Range["Data"].Rows.Count;
+				pdfList = activeWorkbook.Worksheets.Add();
+				pdfList.Name = "PDF_list";
+				pdfList.Range["A1"].Value = "ID";
+				pdfList.Range["B1"].Value = "Statement Type";
+				Directory.CreateDirectory(folder);
+				int memberCount = 0;
+				dataRowCount = application.Range["Data"].Rows.Count;
 				progress = new Progress();
-				progress.SetMaximum(Convert.ToInt32(num2 - 1L));
+				progress.SetMaximum(Convert.ToInt32(dataRowCount - 1L));
 				progress.Reset();
 				NativeWindow nativeWindow = new NativeWindow();
 				nativeWindow.AssignHandle((IntPtr)application.Hwnd);
@@ -981,27 +971,27 @@ namespace ActuarialExcelAddin.Menus
 				DateTime now = DateTime.Now;
 				// The statement year defaults to the previous calendar year unless
 				// "_statement_year" holds a value.
-				string text5 = (now.Year - 1).ToString();
+				string statementYear = (now.Year - 1).ToString();
 				if (MenuFunctionsUtilities.RangeNameExists("_statement_year"))
 				{
-					text5 = Convert.ToString(application.Range["_statement_year"].Value);
+					statementYear = Convert.ToString(application.Range["_statement_year"].Value);
 				}
-				string text6 = "";
+				string statementNo = "";
 				if (MenuFunctionsUtilities.RangeNameExists("_statement_no"))
 				{
-					text6 = Convert.ToString(application.Range["_statement_no"].Value);
+					statementNo = Convert.ToString(application.Range["_statement_no"].Value);
 				}
 				// Starts at row 2, below the Data header. The Data rows are walked in sheet order.
-				num = 2L;
-				while (num <= num2)
+				row = 2L;
+				while (row <= dataRowCount)
 				{
-					application.StatusBar = "Processing ... " + Convert.ToString(num3) + " out of " + Convert.ToString(sequences.Count - 1);
-					int num4 = Convert.ToInt32(application.Range["Data!A" + Convert.ToString(num)].Value);
-					if (sequences.ContainsKey(num4))
+					application.StatusBar = "Processing ... " + Convert.ToString(memberCount) + " out of " + Convert.ToString(selectedIds.Count - 1);
+					int id = Convert.ToInt32(application.Range["Data!A" + Convert.ToString(row)].Value);
+					if (selectedIds.ContainsKey(id))
 					{
-						num3++;
-						string text7 = application.Range["Data!A" + Convert.ToString(num)].Value.ToString();
-						application.Range["ID"].Value = text7;
+						memberCount++;
+						string memberId = application.Range["Data!A" + Convert.ToString(row)].Value.ToString();
+						application.Range["ID"].Value = memberId;
 						// Recalculates explicitly after writing the ID, because the workbook's
 						// calculation mode is not set in this method.
 						application.Calculate();
@@ -1013,7 +1003,7 @@ namespace ActuarialExcelAddin.Menus
 						{
 							try
 							{
-								text = application.Range["RelvType"].Value;
+								statementType = application.Range["RelvType"].Value;
 							}
 							catch (Exception)
 							{
@@ -1027,70 +1017,69 @@ namespace ActuarialExcelAddin.Menus
 						{
 							try
 							{
-								text = application.Range["_statement_type"].Value;
+								statementType = application.Range["_statement_type"].Value;
 							}
 							catch (Exception)
 							{
-								text = "";
+								statementType = "";
 							}
 						}
 						else
 						{
-							text = "";
+							statementType = "";
 						}
 						// Read again for each member, because "_statement_no" may depend on the ID
 						// just written.
-						text6 = "";
+						statementNo = "";
 						if (MenuFunctionsUtilities.RangeNameExists("_statement_no"))
 						{
-							text6 = Convert.ToString(application.Range["_statement_no"].Value);
+							statementNo = Convert.ToString(application.Range["_statement_no"].Value);
 						}
-						// num3 counts the members processed, so member n goes to row n + 1 under
+						// memberCount counts the members processed, so member n goes to row n + 1 under
 						// the PDF_list header.
-						worksheet.Range["A1"].Offset[num3, Type.Missing].Value = text7;
-						worksheet.Range["A1"].Offset[num3, 1].Value = text;
+						pdfList.Range["A1"].Offset[memberCount, Type.Missing].Value = memberId;
+						pdfList.Range["A1"].Offset[memberCount, 1].Value = statementType;
 						// Members with no matching Statement sheet are listed in PDF_list but get
 						// no PDF.
-						Worksheet worksheet2 = MenuFunctionsUtilities.FindWorksheet("Statement" + text);
-						if (worksheet2 != null)
+						Worksheet statementSheet = MenuFunctionsUtilities.FindWorksheet("Statement" + statementType);
+						if (statementSheet != null)
 						{
 							// Without "_statement_no" the Data row number leads the file name, so
 							// names differ per member. With it, the name is built from the number,
 							// the year and today's date.
-							string filename = Path.Combine(text4, num.ToString() + "statement_" + text6 + text5 + "." + DateTime.Now.ToString("yyyyMMdd"));
+							string filename = Path.Combine(folder, row.ToString() + "statement_" + statementNo + statementYear + "." + DateTime.Now.ToString("yyyyMMdd"));
 							if (MenuFunctionsUtilities.RangeNameExists("_statement_no"))
 							{
-								filename = Path.Combine(text4, "statement_" + text6 + "_" + text5 + "_" + DateTime.Now.ToString("yyyyMMdd"));
+								filename = Path.Combine(folder, "statement_" + statementNo + "_" + statementYear + "_" + DateTime.Now.ToString("yyyyMMdd"));
 							}
 							// The sheet is exported at standard quality, without opening the PDF
 							// after each export.
-							worksheet2.ExportAsFixedFormat(XlFixedFormatType.xlTypePDF, filename, XlFixedFormatQuality.xlQualityStandard, true, false, Type.Missing, Type.Missing, false, Type.Missing);
-							progress.SetText(num3.ToString() + " statements completed out of " + (num2 - 1L).ToString() + " (" + ((double)num3 / (double)(num2 - 1L) * 100.0).ToString("N0") + "%)");
+							statementSheet.ExportAsFixedFormat(XlFixedFormatType.xlTypePDF, filename, XlFixedFormatQuality.xlQualityStandard, true, false, Type.Missing, Type.Missing, false, Type.Missing);
+							progress.SetText(memberCount.ToString() + " statements completed out of " + (dataRowCount - 1L).ToString() + " (" + ((double)memberCount / (dataRowCount - 1L) * 100.0).ToString("N0") + "%)");
 							progress.Increment();
 						}
 					}
-					num++;
+					row++;
 				}
 				application.StatusBar = "";
 				progress.Finish();
 				progress.Hide();
 				// Merges the per-member PDFs in order of creation time, which follows the export
 				// order, and copies each page in turn.
-				DirectoryInfo directoryInfo = new DirectoryInfo(text4);
-				FileInfo[] array = (from p in directoryInfo.GetFiles()
+				DirectoryInfo directoryInfo = new DirectoryInfo(folder);
+				FileInfo[] files = (from p in directoryInfo.GetFiles()
 									orderby p.CreationTime
 									select p).ToArray();
-				PdfDocument pdfDocument = new PdfDocument();
-				FileInfo[] array2 = array;
-				foreach (FileInfo fileInfo in array2)
+				PdfDocument merged = new PdfDocument();
+				foreach (FileInfo fileInfo in files)
 				{
 					// Import mode is required for copying pages into another document.
-					PdfDocument pdfDocument2 = PdfReader.Open(Path.Combine(text4, fileInfo.Name), PdfDocumentOpenMode.Import);
-					int pageCount = pdfDocument2.PageCount;
+					PdfDocument memberPdf = PdfReader.Open(Path.Combine(folder, fileInfo.Name), PdfDocumentOpenMode.Import);
+					int pageCount = memberPdf.PageCount;
 					for (int j = 0; j < pageCount; j++)
 					{
-						PdfPage page = pdfDocument2.Pages[j];
-						pdfDocument.AddPage(page);
+						PdfPage page = memberPdf.Pages[j];
+						merged.AddPage(page);
 					}
 					// Files whose name contains "null" are deleted after their pages are copied.
 					if (fileInfo.Name.Contains("null"))
@@ -1098,24 +1087,24 @@ namespace ActuarialExcelAddin.Menus
 						File.Delete(fileInfo.FullName);
 					}
 				}
-				string text8 = application.ActiveWorkbook.Name;
+				string mergedFile = application.ActiveWorkbook.Name;
 				// For example, "Model.xlsx" gives "Model", and the merged file becomes "Model_"
 				// followed by the date, the 24-hour time and ".pdf".
-				text8 = Path.GetFileNameWithoutExtension(text8);
-				text8 = text8 + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".pdf";
+				mergedFile = Path.GetFileNameWithoutExtension(mergedFile);
+				mergedFile = mergedFile + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".pdf";
 				// Without "_statement_no" the per-member folder is removed, so only the merged
 				// file is kept. With it, the separate PDFs are kept as well.
 				if (!MenuFunctionsUtilities.RangeNameExists("_statement_no"))
 				{
-					if (File.Exists(text8))
+					if (File.Exists(mergedFile))
 					{
-						File.Delete(text8);
+						File.Delete(mergedFile);
 					}
-					Directory.Delete(text4, true);
+					Directory.Delete(folder, true);
 				}
-				pdfDocument.Save(text8);
+				merged.Save(mergedFile);
 				// Opens the merged PDF with the default handler for that file type.
-				Process.Start(text8);
+				Process.Start(mergedFile);
 			}
 			catch (UnauthorizedAccessException)
 			{
