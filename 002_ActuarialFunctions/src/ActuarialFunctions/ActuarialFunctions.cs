@@ -1389,7 +1389,6 @@ namespace ActuarialFunctions
 			string zzRangeCPISta = null;
 			string zzReg = null;
 
-			An = Convert.ToInt32(An);
 
 			if (An < 1914 | An < 1979 & !String.IsNullOrEmpty(Region))
 			{
@@ -1556,7 +1555,7 @@ namespace ActuarialFunctions
 			double CPP = 0;
 
 			string zzRangeCPPStat = "'[Belvevel Stat.xlsm]CPPStat'!CPPStat";
-			int Code0 = (int)Convert.ToInt32(Optional.Check(Code_Opt, 1.0));
+			int Code0 = Convert.ToInt32(Optional.Check(Code_Opt, 1.0));
 
 			if (An < 1966)
 			{
@@ -1893,7 +1892,6 @@ namespace ActuarialFunctions
 			Sep = Sep.Equals("") ? "," : Sep;
 			try
 			{
-				Str.IndexOf(Sep);
 				Str = Str.Substring(0, Str.IndexOf(Sep));
 				return (Str.Trim());
 			}
@@ -2250,8 +2248,8 @@ namespace ActuarialFunctions
 		)
 		{
 
-			int Spread = (int)Convert.ToInt32(Optional.Check(Spread_Opt, 5.0));
-			int NbSpread = (int)Convert.ToInt32(Optional.Check(NbSpread_Opt, 10.0));
+			int Spread = Convert.ToInt32(Optional.Check(Spread_Opt, 5.0));
+			int NbSpread = Convert.ToInt32(Optional.Check(NbSpread_Opt, 10.0));
 
 			int Cb = 0;
 			int hbr = 0;
@@ -2322,7 +2320,6 @@ namespace ActuarialFunctions
 			string S2;
 			try
 			{
-				Str.IndexOf(Sep);
 				S2 = Str.Substring(0, Str.IndexOf(Sep));
 			}
 			catch (Exception)
@@ -2674,10 +2671,10 @@ namespace ActuarialFunctions
 		{
 			string NomQx = Optional.Check(NomQx_Opt, "UP94ICA");
 			string ProjectionScale = Optional.Check(ProjectionScale_Opt, "ECH_AA");
-			int ProjectionBaseYear = (int)Convert.ToInt32(Optional.Check(ProjectionBaseYear_Opt, 1994.0));
+			int ProjectionBaseYear = Convert.ToInt32(Optional.Check(ProjectionBaseYear_Opt, 1994.0));
 
 			LXParams ThisLXParams = new LXParams(Sexe, NomQx, AgeMove, Load, Projection,
-				ProjectionScale, (int)ProjectionBaseYear, AnEval, AgeEval);
+				ProjectionScale, ProjectionBaseYear, AnEval, AgeEval);
 
 			var ThisHash = ThisLXParams.hash();
 			if (LXParamsDic.ContainsKey(ThisHash))
@@ -2712,7 +2709,7 @@ namespace ActuarialFunctions
 			double C1 = 0.0;
 			bool isMonoTable = false;
 
-			tabQx = Utility.zzNomQx((double)Sexe, NomQx);
+			tabQx = Utility.zzNomQx(Sexe, NomQx);
 
 			if (Sexe == 1 | Sexe == 2)
 			{
@@ -2734,8 +2731,8 @@ namespace ActuarialFunctions
 			if (Projection)
 			{
 				ProjectionScale = ProjectionScale.ToUpper();
-				tabStart = (int)getRangeValue<int>(Globals.CstQxWS + ProjectionScale + "Start");
-				tabEnd = (int)getRangeValue<int>(Globals.CstQxWS + ProjectionScale + "End");
+				tabStart = getRangeValue<int>(Globals.CstQxWS + ProjectionScale + "Start");
+				tabEnd = getRangeValue<int>(Globals.CstQxWS + ProjectionScale + "End");
 				ageTable = Utility.FindScaleTab(ProjectionScale, tabStart, tabEnd);
 				if (tabStart == tabEnd)
 				{
@@ -2944,7 +2941,7 @@ namespace ActuarialFunctions
 		{
 			double MarketQuote = 0;
 			string zzRange = Globals.CstStatWSBourse + "Quotes'!Quotes";
-			int Code0 = (int)Convert.ToInt32(Optional.Check(Code_Opt, 1.0));
+			int Code0 = Convert.ToInt32(Optional.Check(Code_Opt, 1.0));
 			double TD1 = 100 * Dt.Year + Dt.Month;
 
 			if (TD1 < 191901 & (TD1 != 190001))
@@ -2993,7 +2990,7 @@ namespace ActuarialFunctions
 				Age = 96;
 			}
 
-			Age1 = (int)Convert.ToInt32(Math.Floor(Age));
+			Age1 = Convert.ToInt32(Math.Floor(Age));
 
 			Fac1 = lookup(Age1, zzRangeImpotStat, 2, false);
 
@@ -3183,8 +3180,7 @@ namespace ActuarialFunctions
 		{
 
 			string zzRangeQPPStat = "'[Belvevel Stat.xlsm]QPPStat'!QPPStat";
-			int Code0 = (int)Convert.ToInt32(Optional.Check(Code_Opt, 1.0));
-			An = (int)Convert.ToInt32(An);
+			int Code0 = Convert.ToInt32(Optional.Check(Code_Opt, 1.0));
 
 			if (An < 1966)
 				return 0.0;
@@ -3588,7 +3584,6 @@ namespace ActuarialFunctions
 			string zzRangeImpotStat = Globals.CstImpotWS + "RPPLimits";
 			double TaxStat = 0;
 
-			Year = Convert.ToInt32(Year);
 
 			if (Year < 1990 | Code0 < 1 | Code0 > 6)
 			{
@@ -3664,24 +3659,24 @@ namespace ActuarialFunctions
 			int a1 = 0;
 			int a2 = 0;
 
-			a1 = (int)Convert.ToInt32(Math.Floor(Age));
+			a1 = Convert.ToInt32(Math.Floor(Age));
 			fract1 = Age - a1;
-			a2 = (int)Convert.ToInt32(Math.Floor(Age + zDur));
+			a2 = Convert.ToInt32(Math.Floor(Age + zDur));
 			fract2 = Age + zDur - a2;
 
-			double num = fract1 * Lx[Math.Min(a1 + 2, AgeMax + 1)] + (1 - fract1) * Lx[Math.Min(a1 + 1, AgeMax + 1)] * 1;
-			if (num == 0)
+			double lxStart = fract1 * Lx[Math.Min(a1 + 2, AgeMax + 1)] + (1 - fract1) * Lx[Math.Min(a1 + 1, AgeMax + 1)];
+			if (lxStart == 0)
 			{
 				return (0.0);
 			}
 
-			double denom = fract2 * Lx[Math.Min(a2 + 2, AgeMax + 1)] + (1 - fract2) * Lx[Math.Min(a2 + 1, AgeMax + 1)] * (1);
-			if (denom == 0)
+			double lxEnd = fract2 * Lx[Math.Min(a2 + 2, AgeMax + 1)] + (1 - fract2) * Lx[Math.Min(a2 + 1, AgeMax + 1)];
+			if (lxEnd == 0)
 			{
 				return 0.0;
 			}
 
-			return (denom) / num;
+			return (lxEnd) / lxStart;
 		}
 
 		[
@@ -3710,7 +3705,7 @@ namespace ActuarialFunctions
 		)
 		{
 			double zDur = Optional.Check(zDur_Opt, 1.0);
-			return (Convert.ToDouble(1 - TPX(Age, Lx, zDur)));
+			return (1 - TPX(Age, Lx, zDur));
 		}
 
 		[

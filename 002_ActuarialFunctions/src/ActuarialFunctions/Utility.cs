@@ -28,7 +28,7 @@ namespace ActuarialFunctions
 
         internal static double GetFirstTaux(double[] Taux)
         {
-            double GetFirstTargetReturn = 0;
+            double GetFirstTauxRetour = 0;
             int NBounds = 0;
 
             try
@@ -47,14 +47,14 @@ namespace ActuarialFunctions
             {
                 if (NBounds > 0)
                 {
-                    GetFirstTargetReturn = Taux[0];
+                    GetFirstTauxRetour = Taux[0];
                 }
                 else
                 {
-                    GetFirstTargetReturn = 0;
+                    GetFirstTauxRetour = 0;
                 }
             }
-            return GetFirstTargetReturn;
+            return GetFirstTauxRetour;
         }
 
         public static T Clamp<T>(this T val, T min, T max) where T : IComparable<T>
