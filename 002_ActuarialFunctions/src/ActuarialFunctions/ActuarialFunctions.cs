@@ -100,7 +100,7 @@ namespace ActuarialFunctions
 			int Code0 = (Code_Opt == 0) ? 1 : Code_Opt;
 			dynamic AnnProxy = 0;
 			double Dt1;
-			string zzRangeProxyStat = "'[Belvevel Stat.xlsm]ProxyStat'!ProxyStat";
+			string zzRangeProxyStat = Globals.CstStatWS + "ProxyStat'!ProxyStat";
 
 			Dt1 = Dt.Year * 10000 + Dt.Month * 100 + Dt.Day;
 
@@ -438,7 +438,7 @@ namespace ActuarialFunctions
 						break;
 				}
 
-				zzRangeAWESta = "'[Belvevel Stat.xlsm]AWE" + zzReg + "Stat'!AWE" + zzReg + "Stat";
+				zzRangeAWESta = Globals.CstStatWS + "AWE" + zzReg + "Stat'!AWE" + zzReg + "Stat";
 				if (Code0 > 2) Mois = Math.Min(Mois, 12);
 
 				switch (Code0)
@@ -867,9 +867,9 @@ namespace ActuarialFunctions
 	)] object[] Lx_Opt = null)
 		{
 
-			bool Due = Optional.Check(Due_Opt, true);
+			bool Due = Optional.Check(Due_Opt, Globals.CstIsDue);
 			double Differe = Optional.Check(Differe_Opt, 0.0);
-			double Freq = Optional.Check(Freq_Opt, 12.0);
+			double Freq = Optional.Check(Freq_Opt, Globals.CstFreq);
 			double[] Indexation = new double[1];
 			if (!(Indexation_Opt[0] is ExcelEmpty))
 			{
@@ -959,7 +959,7 @@ namespace ActuarialFunctions
 			int Code0 = (Code_Opt == 0) ? 1 : Code_Opt;
 			double Date1 = 0;
 			double A = 0;
-			string zzRangeCIA = "'[Belvevel Stat.xlsm]CIAStat'!CIAStat";
+			string zzRangeCIA = Globals.CstStatWS + "CIAStat'!CIAStat";
 
 			A = Date0.Year;
 			Date1 = A * 100 + Date0.Month;
@@ -1424,7 +1424,7 @@ namespace ActuarialFunctions
 						break;
 				}
 
-				zzRangeCPISta = "'[Belvevel Stat.xlsm]CPI" + zzReg + "Stat'!CPI" + zzReg + "Stat";
+				zzRangeCPISta = Globals.CstStatWS + "CPI" + zzReg + "Stat'!CPI" + zzReg + "Stat";
 				if (Code0 > 2) mois = Math.Min(mois, 12);
 
 				switch (Code0)
@@ -1554,7 +1554,7 @@ namespace ActuarialFunctions
 		{
 			double CPP = 0;
 
-			string zzRangeCPPStat = "'[Belvevel Stat.xlsm]CPPStat'!CPPStat";
+			string zzRangeCPPStat = Globals.CstStatWS + "CPPStat'!CPPStat";
 			int Code0 = Convert.ToInt32(Optional.Check(Code_Opt, 1.0));
 
 			if (An < 1966)
@@ -2453,9 +2453,9 @@ namespace ActuarialFunctions
 			double[] lx2 = Optional.Check<double>(lx2_Opt);
 			double annpaye = Optional.Check(annpaye_Opt, 120.0);
 			double first_age_index = Optional.Check(first_age_index_Opt, -1.0);
-			double freq = Optional.Check(freq_Opt, 12.0);
-			bool due = Optional.Check(due_Opt, true);
-			bool qxpre = Optional.Check(qxpre_Opt, true);
+			double freq = Optional.Check(freq_Opt, Globals.CstFreq);
+			bool due = Optional.Check(due_Opt, Globals.CstIsDue);
+			bool qxpre = Optional.Check(qxpre_Opt, Globals.CstIsQxPre);
 			double pcmar = Optional.Check(pcmar_Opt, 1.0);
 			double fraction_first_index = Optional.Check(fraction_first_index_Opt, 1.0);
 			double[] indexation = new double[1];
@@ -2466,9 +2466,9 @@ namespace ActuarialFunctions
 			double nbdur;
 
 			if (reversion > 0)
-				nbdur = freq * (1.0 + 120.0 - Math.Min(age1, age2));
+				nbdur = freq * (1.0 + Globals.CstLenQx - Math.Min(age1, age2));
 			else
-				nbdur = freq * (1.0 + 120.0 - age1);
+				nbdur = freq * (1.0 + Globals.CstLenQx - age1);
 
 			if (due)
 				nbdur += 1.0;
@@ -2580,15 +2580,15 @@ namespace ActuarialFunctions
 			double w = 1.0;
 			double tDecr = 0.0;
 			double[] Weight = Optional.Check(Weight_Opt, new double[] { 1 });
-			bool QxPre = Optional.Check(QxPre_Opt, true);
+			bool QxPre = Optional.Check(QxPre_Opt, Globals.CstIsQxPre);
 
 			if (zzDur == 0)
 			{
-				zzDur = 120 - AgeIns;
+				zzDur = Globals.CstLenQx - AgeIns;
 			}
 			else
 			{
-				zzDur = Math.Min(zzDur, 120 - AgeIns);
+				zzDur = Math.Min(zzDur, Globals.CstLenQx - AgeIns);
 			}
 			n = Weight.Length;
 			j = AgeIns;
@@ -2669,7 +2669,7 @@ namespace ActuarialFunctions
 				Description = "Age at the valuation date.  Used only for dynamic projection of mortality rates (when set to 0, no dynamic projection is done)")] int AgeEval = 0
 		)
 		{
-			string NomQx = Optional.Check(NomQx_Opt, "UP94ICA");
+			string NomQx = Optional.Check(NomQx_Opt, Globals.CstNomQx);
 			string ProjectionScale = Optional.Check(ProjectionScale_Opt, "ECH_AA");
 			int ProjectionBaseYear = Convert.ToInt32(Optional.Check(ProjectionBaseYear_Opt, 1994.0));
 
@@ -2722,7 +2722,7 @@ namespace ActuarialFunctions
 				QxAge1 = getRangeValues(Globals.CstQxWS + tabQx + "1", false);
 				QxAge2 = getRangeValues(Globals.CstQxWS + tabQx + "1", false);
 				QxAge3 = getRangeValues(Globals.CstQxWS + tabQx + "2", false);
-				for (i = 1; i <= 120; i++)
+				for (i = 1; i <= Globals.CstLenQx; i++)
 					QxAge1.SetValue(P1 * (double)QxAge2.GetValue(i, 1) + P2 * (double)QxAge3.GetValue(i, 1), i, 1);
 			}
 
@@ -2761,12 +2761,12 @@ namespace ActuarialFunctions
 					QxAmelio2 = getRangeValues(ageTable + ProjectionScale + "2", false);
 					if (!isMonoTable)
 					{
-						for (i = 1; i <= 120; i++)
+						for (i = 1; i <= Globals.CstLenQx; i++)
 							QAmelio.SetValue(P1 * (double)QxAmelio1.GetValue(i, 1) + P2 * (double)QxAmelio2.GetValue(i, 1), i, 1);
 					}
 					else
 					{
-						for (i = 1; i <= 120; i++)
+						for (i = 1; i <= Globals.CstLenQx; i++)
 						{
 							for (j = 1; j <= tabEnd - tabStart + 1; j++)
 								QAmelio.SetValue(P1 * (double)QxAmelio1.GetValue(i, j) + P2 * (double)QxAmelio2.GetValue(i, j), i, j);
@@ -2778,12 +2778,12 @@ namespace ActuarialFunctions
 				{
 					if (AgeEval == 0)
 					{
-						for (i = 1; i <= 120; i++)
+						for (i = 1; i <= Globals.CstLenQx; i++)
 							Qx.SetValue((double)QxAge1.GetValue(i, 1) * Math.Pow(1 - (double)QAmelio.GetValue(i, 1), (AnEval - ProjectionBaseYear)), i, 1);
 					}
 					else
 					{
-						for (i = 1; i <= 120; i++)
+						for (i = 1; i <= Globals.CstLenQx; i++)
 							Qx.SetValue((double)QxAge1.GetValue(i, 1) * Math.Pow(1 - (double)QAmelio.GetValue(i, 1), (AnEval - ProjectionBaseYear + i - AgeEval - 1)), i, 1);
 					}
 				}
@@ -2793,7 +2793,7 @@ namespace ActuarialFunctions
 					{
 						valfin1 = AnEval - ProjectionBaseYear;
 						phas1 = ProjectionBaseYear - tabStart + 2;
-						for (i = 1; i <= 120; i++)
+						for (i = 1; i <= Globals.CstLenQx; i++)
 						{
 							C1 = 1.0;
 							for (i1 = 0; i1 <= valfin1 - 1; i1++)
@@ -2806,7 +2806,7 @@ namespace ActuarialFunctions
 					else
 					{
 						phas1 = ProjectionBaseYear - tabStart + 2;
-						for (i = 1; i <= 120; i++)
+						for (i = 1; i <= Globals.CstLenQx; i++)
 						{
 							C1 = 1;
 							valfin1 = AnEval - ProjectionBaseYear + i - AgeEval - 1;
@@ -2823,7 +2823,7 @@ namespace ActuarialFunctions
 			if (Load != 0)
 			{
 				Load = Math.Max(-1.0, Load);
-				for (i = 1; i <= 120; i++)
+				for (i = 1; i <= Globals.CstLenQx; i++)
 				{
 					double _tmp;
 					_tmp = (double)Qx.GetValue(i, 1) * (1.0 + Load);
@@ -2834,10 +2834,10 @@ namespace ActuarialFunctions
 
 			if (AgeMove > 0)
 			{
-				for (i = 1; i <= 120; i++)
+				for (i = 1; i <= Globals.CstLenQx; i++)
 				{
 					double _tmp;
-					_tmp = (double)Qx.GetValue(Math.Max(1, Math.Min(i + AgeMove, 120)), 1);
+					_tmp = (double)Qx.GetValue(Math.Max(1, Math.Min(i + AgeMove, Globals.CstLenQx)), 1);
 					_tmp = Utility.Clamp(_tmp, 0.0, 1.0);
 					Qx.SetValue(_tmp, i, 1);
 				}
@@ -2845,10 +2845,10 @@ namespace ActuarialFunctions
 
 			if (AgeMove < 0)
 			{
-				for (i = 120; i >= 1; i += -1)
+				for (i = Globals.CstLenQx; i >= 1; i += -1)
 				{
 					double _tmp;
-					_tmp = (double)Qx.GetValue(Math.Max(1, Math.Min(i + AgeMove, 120)), 1);
+					_tmp = (double)Qx.GetValue(Math.Max(1, Math.Min(i + AgeMove, Globals.CstLenQx)), 1);
 					_tmp = Utility.Clamp(_tmp, 0.0, 1.0);
 					Qx.SetValue(_tmp, i, 1);
 				}
@@ -2856,7 +2856,7 @@ namespace ActuarialFunctions
 
 			Lx1[0] = 1e+06;
 
-			for (i = 1; i <= 120; i++)
+			for (i = 1; i <= Globals.CstLenQx; i++)
 				Lx1[i] = Lx1[i - 1] * (1 - (double)Qx.GetValue(i, 1));
 
 			Lx1 = insertZeroAtIndex0(Lx1);
@@ -3072,7 +3072,7 @@ namespace ActuarialFunctions
 			Description = "Code 1: Max. pension 1st Quarter, 2: Max. pension 2nd Quarter, 3: Max. pension 3rd Quarter, 4: Max. pension 4th Quarter, 5:  Minimum annual income recovery threshold")] int Code_Opt = 1
 		)
 		{
-			string zzRangePensSta = "'[Belvevel Stat.xlsm]OASStat'!OASStat";
+			string zzRangePensSta = Globals.CstStatWS + "OASStat'!OASStat";
 			int Code0 = (Code_Opt == 0) ? 1 : Code_Opt;
 
 			if (Year0 < 1952)
@@ -3179,7 +3179,7 @@ namespace ActuarialFunctions
 			Description = "1: YMPE; 2: Maximum retirement pension at age 65; 3: Basic exemption for the purposes of calculating the contribution; 4: Contribution rate for employee; 5: Maximum contribution; 6: Enhanced YMPE (2024+); 7: Additional contr. rate for employee (2019+); 8: Additional contr. rate for employee (2024+); 9: Indexation Rate on Jan.1st")] object Code_Opt)
 		{
 
-			string zzRangeQPPStat = "'[Belvevel Stat.xlsm]QPPStat'!QPPStat";
+			string zzRangeQPPStat = Globals.CstStatWS + "QPPStat'!QPPStat";
 			int Code0 = Convert.ToInt32(Optional.Check(Code_Opt, 1.0));
 
 			if (An < 1966)
